@@ -48,13 +48,14 @@ public class PlayerSaveData : MonoBehaviour
     {
         string _name = string.Empty;
         /// <summary>
-        /// Starts at MaxValue so the first real result always wins the Min in the setter.
+        /// Starts at MaxValue so the first real result always wins the Min in the setter; maxCombo
+        /// keeps the larger value, so it starts at MinValue.
         /// </summary>
         float _bestTime = float.MaxValue;
         int _totalShots = int.MaxValue;
         int _lessFailedHits = int.MaxValue;
         int _distanceWalked = int.MaxValue;
-        int _maxCombo = int.MaxValue;
+        int _maxCombo = int.MinValue;
 
         public FinishLevelStatistics(string levelName)
         {
@@ -66,10 +67,6 @@ public class PlayerSaveData : MonoBehaviour
         public int totalShots { get { return _totalShots; } set { _totalShots = Mathf.Min(value, _totalShots);  } }
         public int lessFailedHits { get { return _lessFailedHits; } set { _lessFailedHits = Mathf.Min(_lessFailedHits, value); } }
         public int lessDistanceWalked { get { return _distanceWalked; } set { _distanceWalked = Mathf.Min(_distanceWalked, value); } }
-        /// <summary>
-        /// maxCombo starts at int.MaxValue yet keeps the larger value, so assignments never change
-        /// it and it always reads int.MaxValue.
-        /// </summary>
         public int maxCombo { get { return _maxCombo; } set { _maxCombo = Mathf.Max(value, _maxCombo); } }
     }
 
