@@ -74,7 +74,7 @@ public static class Play
     public static void Click(string path)
     {
         Transform button = Find(path);
-        if (button == null || !button.gameObject.activeInHierarchy)
+        if (button == null || !button.gameObject.activeInHierarchy || !button.GetComponent<Button>().interactable)
             throw new InvalidOperationException("No button to press at " + path);
         button.GetComponent<Button>().onClick.Invoke();
         Frames(FrameTime);
@@ -135,7 +135,7 @@ public static class Play
     /// </summary>
     public static void ThrowShort()
     {
-        Throw(0, -300);
+        Throw(100, 0);
     }
 
     static void Touch(Touch touch)

@@ -248,13 +248,17 @@ namespace UnityEngine
                 b.OnStateEnter(this, info, index);
         }
 
+        static readonly List<AnimatorStateTransition> NoTransitions = new List<AnimatorStateTransition>();
+
         void Step(float dt)
         {
             Sync();
             for (int i = 0; i < _layers.Count; i++)
             {
                 LayerRun run = _layers[i];
-                if (!run.entered)
+                // A layer entering its default state takes no transition in the same update.
+                bool entering = !run.entered;
+                if (entering)
                 {
                     AnimatorState first = run.state ?? run.layer.defaultState;
                     if (first == null)
@@ -265,7 +269,7 @@ namespace UnityEngine
                     continue;
 
                 AnimatorState next = null;
-                foreach (AnimatorStateTransition t in run.state.transitions)
+                foreach (AnimatorStateTransition t in entering ? NoTransitions : run.state.transitions)
                 {
                     if (t.destinationState == null || string.IsNullOrEmpty(t.trigger))
                         continue;
@@ -277,7 +281,7 @@ namespace UnityEngine
                         break;
                     }
                 }
-                if (next == null && run.normalizedTime >= 1f)
+                if (next == null && !entering && run.normalizedTime >= 1f)
                 {
                     foreach (AnimatorStateTransition t in run.state.transitions)
                     {

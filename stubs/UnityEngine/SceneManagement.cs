@@ -69,8 +69,10 @@ namespace UnityEngine.SceneManagement
                     Finish(op);
                     continue;
                 }
+                // A load shows 0.9 for at least a frame before it activates, as a finished load does.
+                bool loaded = op.progress >= 0.9f;
                 op.progress = Math.Min(0.9f, op.progress + 0.3f);
-                if (held || op.progress < 0.9f) continue;
+                if (held || !loaded) continue;
                 if (!op.allowSceneActivation) { held = true; continue; }
                 Activate(op);
                 Finish(op);

@@ -1,0 +1,145 @@
+using System.Linq;
+using System.Text;
+using GooglePlayGames;
+using UnityEngine;
+using UnityEngine.Analytics;
+using Xunit;
+
+public class PopupTests
+{
+    static PathGraphNodeInfo Stage(string name)
+    {
+        return Play.Find("Main.Map/Path Graph/" + name).GetComponent<PathGraphNodeInfo>();
+    }
+
+    static void Win()
+    {
+        for (int shot = 0; shot < 8 && !Play.InState("Main.Win"); shot++)
+        {
+            Play.ThrowAtBoss();
+            if (Play.Until(() => Play.InState("Main.Win"), 1.5f)) return;
+            Play.Until(() => Time.timeScale > 0, 4f);
+        }
+        Assert.True(Play.InState("Main.Win"));
+    }
+
+    /// <summary>
+    /// Stage 1 with a single cookie, thrown short: out of ammo, the lost popup.
+    /// </summary>
+    static void LoseStageOne()
+    {
+        Play.Click("Main.Title/Play");
+        Play.Frames(0.5f);
+        Stage("Jungle 1").ammoLimit = 1;
+        Play.StartStage("Jungle 1");
+        Play.ThrowShort();
+        Assert.True(Play.Until(() => Play.InState("Main.Lost"), 6f));
+        Play.Frames(0.5f);
+    }
+
+    [Fact]
+    public void PauseMenu_RetryRestartsTheStage()
+    {
+        Play.Boot();
+        Play.StartStage("Jungle 1");
+        GameplayReceiver first = GameplayReceiver.instance;
+
+        Play.Click("Main.Ingame - HUD/Pause");
+        Play.Frames(0.2f);
+        Assert.True(Play.InState("Pause.Paused"));
+        Play.Click("Pause.Paused/Retry");
+        Play.Frames(0.2f);
+        Assert.True(Play.InState("Pause.Unpaused"));
+
+        Assert.True(Play.Until(() => GameplayReceiver.instance != first && Play.InState("Main.Ingame - HUD"), 10f));
+        Assert.Single(Object.FindObjectsOfType<GameplayReceiver>());
+        Assert.Contains(Analytics.sent, e => e.Key == "level_finish" && (string)e.Value["Reason"] == "Retry");
+    }
+
+    [Fact]
+    public void PauseMenu_SurrenderUnloadsTheStageToTheTitle()
+    {
+        Play.Boot();
+        Play.StartStage("Jungle 1");
+        Play.Click("Main.Ingame - HUD/Pause");
+        Play.Frames(0.2f);
+        Play.Click("Pause.Paused/Surrender");
+
+        Assert.True(Play.Until(() => Play.InState("Main.Title"), 6f));
+        Assert.Empty(Object.FindObjectsOfType<GameplayReceiver>());
+        Assert.DoesNotContain(Analytics.sent, e => e.Key == "game_result" && (string)e.Value["status"] == "win");
+    }
+
+    [Fact]
+    public void EndPopup_SeedsCountUpThenNextStagePlaysStageTwo()
+    {
+        Play.Boot();
+        Play.StartStage("Jungle 1");
+        Win();
+        Assert.Equal("+100", Play.Text("Main.Win/Seeds/Earned"));
+        Assert.Equal("0", Play.Text("Main.Win/Seeds/Total"));
+        Assert.True(Play.Until(() => Play.Text("Main.Win/Seeds/Earned") == "+0", 10f));
+        Assert.Equal("100", Play.Text("Main.Win/Seeds/Total"));
+
+        Play.Click("Main.Win/Next Stage");
+        Assert.True(Play.Until(() => Play.InState("Main.Ingame - HUD") && LevelSelectionLoader.instance.nodeInfo.name == "Jungle 2", 10f));
+        Play.Frames(0.5f);
+        Assert.Equal("6", Play.Text("Main.Ingame - HUD/Ammo/Text"));
+        Assert.Single(Object.FindObjectsOfType<GameplayReceiver>());
+    }
+
+    [Theory]
+    [InlineData("Map", "Main.Map")]
+    [InlineData("Main Menu", "Main.Title")]
+    public void EndPopup_LeavesTheStageFor(string button, string state)
+    {
+        Play.Boot();
+        Play.StartStage("Jungle 1");
+        Win();
+        Play.Click("Main.Win/" + button);
+        Assert.True(Play.Until(() => Play.InState(state), 6f));
+        Assert.Empty(Object.FindObjectsOfType<GameplayReceiver>());
+        if (state == "Main.Map")
+        {
+            Play.Frames(0.5f);
+            Assert.True(Play.Find("Main.Map/Path Graph/Jungle 2").gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void EndPopup_RetryPlaysTheSameStageAgain()
+    {
+        Play.Boot();
+        LoseStageOne();
+        GameplayReceiver first = GameplayReceiver.instance;
+        Play.Click("Main.Lost/Retry");
+        Assert.True(Play.Until(() => GameplayReceiver.instance != first && Play.InState("Main.Ingame - HUD"), 10f));
+        Assert.Equal("Jungle 1", LevelSelectionLoader.instance.nodeInfo.name);
+    }
+
+    [Fact]
+    public void EndPopup_PayingSeedsGoesOnWithTheGame()
+    {
+        PlayGamesSavedGameClient.WriteSaved("buno.savegame", Encoding.ASCII.GetBytes("softCurrency,25;"), System.TimeSpan.Zero);
+        Play.Boot(keepSaves: true);
+        LoseStageOne();
+        Assert.Equal("25", Play.Text("Main.Lost/Total"));
+
+        Play.Click("Main.Lost/Pay Seeds");
+        Assert.True(Play.Until(() => Play.InState("Main.Ingame - HUD"), 2f));
+        Assert.Equal(15, PlayerSaveData.instance.currency);
+        Assert.Contains("softCurrency,15;", Encoding.ASCII.GetString(PlayGamesSavedGameClient.ReadSaved("buno.savegame")));
+        Assert.Equal("1", Play.Text("Main.Ingame - HUD/Ammo/Text"));
+        Play.ThrowAtBoss();
+        Play.Frames(1.5f);
+        Assert.Equal("10/100", Play.Text("Main.Ingame - HUD/LifeBar/Text"));
+    }
+
+    [Fact]
+    public void EndPopup_PayingIsOffWithoutEnoughSeeds()
+    {
+        Play.Boot();
+        LoseStageOne();
+        Assert.False(Play.Find("Main.Lost/Pay Seeds").GetComponent<UnityEngine.UI.Button>().interactable);
+    }
+}
