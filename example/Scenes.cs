@@ -152,7 +152,7 @@ public static class Scenes
         skins = new Skin2DWithEffect[] {
             Skin("Default", Skin2DWithEffect.BuyMode.SoftCurrency, 0, 2.3f, 10, 3),
             Skin("Gold", Skin2DWithEffect.BuyMode.SoftCurrency, 150, 2.5f, 20, 3),
-            Skin("Fan", Skin2DWithEffect.BuyMode.VisitFacebook, 0, 2.3f, 10, 4),
+            Skin("Fan", Skin2DWithEffect.BuyMode.VisitFacebook, 100, 2.3f, 10, 4),
         };
 
         // The boss: the base layer turns its colliders on; the action layer eats and shakes.
@@ -392,7 +392,7 @@ public static class Scenes
         stages[1].ammoLimit = 6;
         stages[1].softCurrency = 120;
         stages[2].timeToLoose = 45f;
-        stages[2].escapeDistance = 12;
+        stages[2].escapeDistance = 8;
         stages[2].softCurrency = 150;
         return stages;
     }
@@ -635,9 +635,9 @@ public static class Scenes
         for (int i = 0; i < 3; i++)
             At(Make("Layer " + i, parallax.transform, typeof(SpriteRenderer)), 0, 3);
         GameObject tiles = Make("Ground Tiles", root, typeof(TilesRotator2D));
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < 5; i++)
         {
-            GameObject tile = At(Make("Tile " + i, tiles.transform, typeof(SpriteRenderer), typeof(RendererSortingLayer)), -15 + 10 * i, -4);
+            GameObject tile = At(Make("Tile " + i, tiles.transform, typeof(SpriteRenderer), typeof(RendererSortingLayer)), -17 + 10 * i, -4);
             tile.GetComponent<SpriteRenderer>().sprite = Blank(1000, 100);
         }
     }

@@ -11,11 +11,11 @@ public class NotificationHandler : MonoBehaviour
     private bool CheckApiLevel()
     {
         string info = SystemInfo.operatingSystem;
-        // The API level is read as the text after "API-" in the OS string; if that tail is not a
-        // whole integer, the check returns false.
+        // The API level is read as the text after "API-" in the OS string, up to the first space
+        // (the build follows it); if that is not a whole integer, the check returns false.
         int index = info.IndexOf("API-");
         int startIndex = index + 4;
-        string apiString = info.Substring(startIndex, info.Length - startIndex);
+        string apiString = info.Substring(startIndex, info.Length - startIndex).Split(' ')[0];
 
         int apiLevel;
         if (Int32.TryParse(apiString, out apiLevel))

@@ -103,7 +103,7 @@ namespace UnityEngine
 
     public class SystemInfo
     {
-        const string DefaultOperatingSystem = "Android OS 9 / API-28";
+        const string DefaultOperatingSystem = "Android OS 9 / API-28 (PPR1.180610.011/G960FXXU2CRLI)";
 
         // Host-settable: the operating system text, as Unity reports it on the phone.
         public static string operatingSystem { get; set; } = DefaultOperatingSystem;

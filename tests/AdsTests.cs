@@ -1,0 +1,66 @@
+using System.Linq;
+using ChartboostSDK;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class AdsTests
+{
+    // Stage 1 with a single cookie, thrown short: out of ammo, the lost popup.
+    static void LoseStageOne()
+    {
+        Play.Click("Main.Title/Play");
+        Play.Frames(0.5f);
+        Play.Find("Main.Map/Path Graph/Jungle 1").GetComponent<PathGraphNodeInfo>().ammoLimit = 1;
+        Play.StartStage("Jungle 1");
+        Play.ThrowShort();
+        Assert.True(Play.Until(() => Play.InState("Main.Lost"), 6f));
+        Play.Frames(0.5f);
+    }
+
+    static void Surrender()
+    {
+        Play.Click("Main.Ingame - HUD/Pause");
+        Play.Frames(0.2f);
+        Play.Click("Pause.Paused/Surrender");
+    }
+
+    [Fact]
+    public void Ads_LeavingAStageShowsAnInterstitialAndAWatchedVideoGoesOn()
+    {
+        Play.Boot();
+        int interstitials = 0, videos = 0;
+        Chartboost.didDisplayInterstitial += l => interstitials++;
+        Chartboost.didDisplayRewardedVideo += l => videos++;
+
+        LoseStageOne();
+        Assert.True(Play.Find("Main.Lost/Watch Video").GetComponent<Button>().interactable);
+        Play.Click("Main.Lost/Watch Video");
+        Assert.True(Play.Until(() => Play.InState("Main.Ingame - HUD"), 3f));
+        Assert.Equal(1, videos);
+        Assert.Equal("1", Play.Text("Main.Ingame - HUD/Ammo/Text"));
+        Assert.Equal(1f, AudioListener.volume);
+
+        Surrender();
+        Assert.True(Play.Until(() => Play.InState("Main.Title"), 6f));
+        Assert.Equal(1, interstitials);
+        // The ad network is asked again after each ad, so the next one is ready.
+        Assert.True(Chartboost.hasInterstitial(ShowAdsInfo.kInterstitial));
+        Assert.True(Chartboost.hasRewardedVideo(ShowAdsInfo.kRewardedVideo));
+    }
+
+    [Fact]
+    public void Ads_WithNoAdReadyTheVideoIsOffAndLeavingStillReachesTheMap()
+    {
+        Play.Boot(false, frame => Chartboost.noFill = true);
+        int shown = 0;
+        Chartboost.didDisplayInterstitial += l => shown++;
+
+        LoseStageOne();
+        Assert.False(Play.Find("Main.Lost/Watch Video").GetComponent<Button>().interactable);
+        Play.Click("Main.Lost/Map");
+        Assert.True(Play.Until(() => Play.InState("Main.Map"), 6f));
+        Assert.Equal(0, shown);
+        Assert.Empty(Object.FindObjectsOfType<GameplayReceiver>());
+    }
+}

@@ -1,0 +1,178 @@
+using System;
+using System.Linq;
+using System.Text;
+using GooglePlayGames;
+using UnityEngine;
+using UnityEngine.Analytics;
+using Xunit;
+
+public class StageTests
+{
+    const string Hud = "Main.Ingame - HUD/";
+
+    // A save listing Jungle 1 and 2 as finished opens all three stages on the map.
+    static void BootWithStagesOpen()
+    {
+        Play.Boot();
+        PlayGamesSavedGameClient.WriteSaved("buno.savegame", Encoding.ASCII.GetBytes("finishedLevels,name,Jungle 1,name,Jungle 2;"), TimeSpan.Zero);
+        Play.Boot(keepSaves: true);
+    }
+
+    static PathGraphNodeInfo Node(string stage)
+    {
+        return Play.Find("Main.Map/Path Graph/" + stage).GetComponent<PathGraphNodeInfo>();
+    }
+
+    // The boss eats for 0.5 s after a hit; the first full booster freezes the game for 3 s.
+    static void Throw(Action throwIt)
+    {
+        throwIt();
+        Play.Frames(1.5f);
+        Play.Until(() => Time.timeScale > 0, 4f);
+    }
+
+    // Play.ThrowShort lobs the cookie onto the boss's head about 3 s later; this one drops short.
+    static void Miss()
+    {
+        Play.Throw(200, 0);
+    }
+
+    [Fact]
+    public void Win_FeedingTheBossPaysSeedsKeepsResultsAndOpensTheNextStage()
+    {
+        Play.Boot();
+        Play.StartStage("Jungle 1");
+        Assert.Equal("0/100", Play.Text(Hud + "LifeBar/Text"));
+
+        string[] lives = new string[4];
+        for (int i = 0; i < 4; i++)
+        {
+            Throw(Play.ThrowAtBoss);
+            lives[i] = Play.Text(Hud + "LifeBar/Text");
+        }
+        Assert.Equal(new[] { "10/100", "30/100", "60/100", "100/100" }, lives);
+        Assert.True(Play.Until(() => Play.InState("Main.Win"), 6f));
+        Play.Frames(8f);
+
+        Assert.Equal("100", Play.Text("Main.Win/Seeds/Total"));
+        var stats = PlayerSaveData.instance.finishedLevels.Single();
+        Assert.Equal("Jungle 1", stats.name);
+        Assert.Equal(4, stats.totalShots);
+        Assert.Equal(0, stats.lessFailedHits);
+        Assert.True(Node("Jungle 2").gameObject.activeSelf);
+        Assert.False(Node("Jungle 3").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void Win_ReachingTheEscapeDistance()
+    {
+        BootWithStagesOpen();
+        Play.StartStage("Jungle 3");
+
+        Play.Walk(5f);
+
+        Assert.Equal("8/8 m", Play.Text(Hud + "Distance/Text"));
+        Assert.True(Play.Until(() => Play.InState("Main.Win"), 5f));
+        Assert.Contains(PlayerSaveData.instance.finishedLevels, s => s.name == "Jungle 3");
+        Assert.Equal(150f, PlayerSaveData.instance.currency);
+    }
+
+    [Theory]
+    [InlineData("OutOfAmmo")]
+    [InlineData("Timeout")]
+    [InlineData("Die")]
+    public void Lose_PlaysALoseSoundAndShowsTheLostPopup(string reason)
+    {
+        BootWithStagesOpen();
+        if (reason == "OutOfAmmo")
+        {
+            Play.StartStage("Jungle 2");
+            for (int i = 0; i < 6; i++) Throw(Miss);
+            Assert.Equal("0", Play.Text(Hud + "Ammo/Text"));
+        }
+        else if (reason == "Timeout")
+        {
+            Play.StartStage("Jungle 3");
+            Play.Frames(45f);
+            Assert.Equal("0:00 / 0:45", Play.Text(Hud + "Alarm/Text"));
+        }
+        else
+        {
+            Play.StartStage("Jungle 2");
+            // The boss has no charge clip here: moving it onto the character stands in for it.
+            GameplayReceiver.instance.boss2D.transform.position = GameplayReceiver.instance.character2D.transform.position;
+            Play.Frames(0.2f);
+        }
+
+        Assert.True(Play.Until(() => Play.InState("Main.Lost"), 5f));
+        Assert.Equal(reason, Analytics.sent.Last(e => e.Key == "level_finish").Value["Reason"]);
+        Assert.StartsWith("Lose", GameplayReceiver.instance.GetComponent<AudioSource>().clip.name);
+        Assert.Equal(2, PlayerSaveData.instance.finishedLevels.Count);
+        Assert.Equal(0f, PlayerSaveData.instance.currency);
+    }
+
+    [Fact]
+    public void Booster_HitsFillItAndTheButtonLoadsTheCookieBullet()
+    {
+        Play.Boot();
+        Play.StartStage("Jungle 1");
+        var fill = Play.Find(Hud + "Cookie Booster/Fill").GetComponent<UnityEngine.UI.Image>();
+        Weapon2D weapon = GameplayReceiver.instance.character2D.GetComponent<Controller2D>().weapon;
+
+        Throw(Play.ThrowAtBoss);
+        Assert.Equal(1f / 3f, fill.fillAmount, 3);
+        Play.Click(Hud + "Cookie Booster");
+        Assert.Same(weapon.bulletType, weapon.nextBulletType);
+
+        Throw(Play.ThrowAtBoss);
+        Throw(Play.ThrowAtBoss);
+        Assert.Equal(1f, fill.fillAmount);
+        Play.Click(Hud + "Cookie Booster");
+
+        Assert.Same(GameplayReceiver.instance.cookieBulletType, weapon.nextBulletType);
+        Assert.Equal(0f, fill.fillAmount);
+    }
+
+    [Fact]
+    public void BirdAndHyena_TheHyenaLaughsAfterThreeMissesAndTheBirdAtComboThreeGivesASeed()
+    {
+        Play.Boot();
+        Play.StartStage("Jungle 1");
+        Deco2DHiena hyena = GameplayReceiver.instance.hiena;
+        Throw(Miss);
+        Throw(Miss);
+        Assert.False(hyena.gameObject.activeSelf);
+        Throw(Miss);
+        Assert.True(hyena.gameObject.activeSelf);
+        Assert.True(hyena.m_showPoints[0].Find("Hyena Pop").gameObject.activeSelf);
+
+        for (int i = 0; i < 3; i++) Throw(Play.ThrowAtBoss);
+        Deco2DBird bird = GameplayReceiver.instance.bird;
+        Assert.True(Play.Until(() => bird.gameObject.activeSelf, 6f));
+        // The bird has no flight clip here: it is put into the cookie's path.
+        Miss();
+        Projectile2D cookie = UnityEngine.Object.FindObjectsOfType<Projectile2D>().Single(p => p.transform.position.y > -3);
+        bird.transform.position = cookie.transform.position + (Vector3)cookie.GetComponent<Rigidbody2D>().velocity * Play.FrameTime;
+        Play.Frames(1.5f);
+
+        Assert.Equal(1f, PlayerSaveData.instance.currency);
+        Assert.True(Play.Find(Hud + "Seed").gameObject.activeSelf);
+        Assert.Equal("x3", Play.Text(Hud + "Combo/Text"));
+    }
+
+    [Theory]
+    [InlineData(4, "Main.Win")]
+    [InlineData(3, "Main.Lost")]
+    public void Ammo_TheLastCookieCanStillFeedTheBoss(int ammo, string end)
+    {
+        Play.Boot();
+        Node("Jungle 1").ammoLimit = ammo;
+        Play.StartStage("Jungle 1");
+        Assert.Equal(ammo.ToString(), Play.Text(Hud + "Ammo/Text"));
+
+        for (int i = 0; i < ammo; i++) Throw(Play.ThrowAtBoss);
+
+        Assert.Equal("0", Play.Text(Hud + "Ammo/Text"));
+        Assert.True(Play.Until(() => Play.InState(end), 5f));
+    }
+}
