@@ -138,6 +138,31 @@ public static class Play
         Throw(100, 0);
     }
 
+    /// <summary>
+    /// A throw, then the time the boss takes to eat; the first full cookie booster also stops the
+    /// game for a moment.
+    /// </summary>
+    public static void ThrowAndWait(Action throwIt)
+    {
+        throwIt();
+        Frames(1.5f);
+        Until(() => Time.timeScale > 0, 4f);
+    }
+
+    /// <summary>
+    /// Feeds the boss until the stage is won; false when it never is.
+    /// </summary>
+    public static bool WinStage()
+    {
+        for (int shot = 0; shot < 12 && !InState("Main.Win"); shot++)
+        {
+            ThrowAtBoss();
+            if (Until(() => InState("Main.Win"), 1.5f)) return true;
+            Until(() => Time.timeScale > 0, 4f);
+        }
+        return Until(() => InState("Main.Win"), 5f);
+    }
+
     static void Touch(Touch touch)
     {
         Input.SetTouches(touch);

@@ -28,10 +28,7 @@ public class HudTests
         int i = 0;
         foreach (bool hit in new[] { true, true, false, true, true })
         {
-            if (hit) Play.ThrowAtBoss();
-            else Play.Throw(200, 0); // drops short, onto the ground
-            Play.Frames(1.5f);
-            Play.Until(() => Time.timeScale > 0, 4f);
+            Play.ThrowAndWait(hit ? (System.Action)Play.ThrowAtBoss : Play.ThrowShort);
             seen[i++] = Text("LifeBar") + " " + Text("Combo");
         }
 

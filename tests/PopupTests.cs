@@ -12,17 +12,6 @@ public class PopupTests
         return Play.Find("Main.Map/Path Graph/" + name).GetComponent<PathGraphNodeInfo>();
     }
 
-    static void Win()
-    {
-        for (int shot = 0; shot < 8 && !Play.InState("Main.Win"); shot++)
-        {
-            Play.ThrowAtBoss();
-            if (Play.Until(() => Play.InState("Main.Win"), 1.5f)) return;
-            Play.Until(() => Time.timeScale > 0, 4f);
-        }
-        Assert.True(Play.InState("Main.Win"));
-    }
-
     /// <summary>
     /// Stage 1 with a single cookie, thrown short: out of ammo, the lost popup.
     /// </summary>
@@ -75,7 +64,7 @@ public class PopupTests
     {
         Play.Boot();
         Play.StartStage("Jungle 1");
-        Win();
+        Assert.True(Play.WinStage());
         Assert.Equal("+100", Play.Text("Main.Win/Seeds/Earned"));
         Assert.Equal("0", Play.Text("Main.Win/Seeds/Total"));
         Assert.True(Play.Until(() => Play.Text("Main.Win/Seeds/Earned") == "+0", 10f));
@@ -95,7 +84,7 @@ public class PopupTests
     {
         Play.Boot();
         Play.StartStage("Jungle 1");
-        Win();
+        Assert.True(Play.WinStage());
         Play.Click("Main.Win/" + button);
         Assert.True(Play.Until(() => Play.InState(state), 6f));
         Assert.Empty(Object.FindObjectsOfType<GameplayReceiver>());

@@ -25,11 +25,7 @@ public class SaveTests
         Play.Find("Main.Map/Path Graph/Jungle 1").GetComponent<PathGraphNodeInfo>().enemyLife = 60;
         Play.StartStage("Jungle 1");
         for (int i = 0; i < 3; i++)
-        {
-            Play.ThrowAtBoss();
-            Play.Frames(1.5f);
-            Play.Until(() => Time.timeScale > 0, 4f);
-        }
+            Play.ThrowAndWait(Play.ThrowAtBoss);
         Assert.True(Play.Until(() => Play.InState("Main.Win"), 6f));
     }
 

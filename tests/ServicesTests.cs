@@ -57,13 +57,7 @@ public class ServicesTests
         Assert.Equal(75, PlayGamesPlatform.reportedProgress["ach_cookies"], 3);
 
         Play.StartStage("Jungle 1");
-        for (int shot = 0; shot < 8 && !Play.InState("Main.Win"); shot++)
-        {
-            Play.ThrowAtBoss();
-            Play.Frames(1.5f);
-            Play.Until(() => Time.timeScale > 0, 4f);
-        }
-        Assert.True(Play.Until(() => Play.InState("Main.Win"), 5f));
+        Assert.True(Play.WinStage());
         // The results are sent after the achievements check.
         Assert.Contains(Analytics.sent, e => e.Key == "level_finish" && (string)e.Value["Reason"] == "KillBoss");
     }

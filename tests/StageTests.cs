@@ -23,20 +23,6 @@ public class StageTests
         return Play.Find("Main.Map/Path Graph/" + stage).GetComponent<PathGraphNodeInfo>();
     }
 
-    // The boss eats for 0.5 s after a hit; the first full booster freezes the game for 3 s.
-    static void Throw(Action throwIt)
-    {
-        throwIt();
-        Play.Frames(1.5f);
-        Play.Until(() => Time.timeScale > 0, 4f);
-    }
-
-    // Play.ThrowShort lobs the cookie onto the boss's head about 3 s later; this one drops short.
-    static void Miss()
-    {
-        Play.Throw(200, 0);
-    }
-
     [Fact]
     public void Win_FeedingTheBossPaysSeedsKeepsResultsAndOpensTheNextStage()
     {
@@ -47,7 +33,7 @@ public class StageTests
         string[] lives = new string[4];
         for (int i = 0; i < 4; i++)
         {
-            Throw(Play.ThrowAtBoss);
+            Play.ThrowAndWait(Play.ThrowAtBoss);
             lives[i] = Play.Text(Hud + "LifeBar/Text");
         }
         Assert.Equal(new[] { "10/100", "30/100", "60/100", "100/100" }, lives);
@@ -87,7 +73,7 @@ public class StageTests
         if (reason == "OutOfAmmo")
         {
             Play.StartStage("Jungle 2");
-            for (int i = 0; i < 6; i++) Throw(Miss);
+            for (int i = 0; i < 6; i++) Play.ThrowAndWait(Play.ThrowShort);
             Assert.Equal("0", Play.Text(Hud + "Ammo/Text"));
         }
         else if (reason == "Timeout")
@@ -119,13 +105,13 @@ public class StageTests
         var fill = Play.Find(Hud + "Cookie Booster/Fill").GetComponent<UnityEngine.UI.Image>();
         Weapon2D weapon = GameplayReceiver.instance.character2D.GetComponent<Controller2D>().weapon;
 
-        Throw(Play.ThrowAtBoss);
+        Play.ThrowAndWait(Play.ThrowAtBoss);
         Assert.Equal(1f / 3f, fill.fillAmount, 3);
         Play.Click(Hud + "Cookie Booster");
         Assert.Same(weapon.bulletType, weapon.nextBulletType);
 
-        Throw(Play.ThrowAtBoss);
-        Throw(Play.ThrowAtBoss);
+        Play.ThrowAndWait(Play.ThrowAtBoss);
+        Play.ThrowAndWait(Play.ThrowAtBoss);
         Assert.Equal(1f, fill.fillAmount);
         Play.Click(Hud + "Cookie Booster");
 
@@ -139,18 +125,18 @@ public class StageTests
         Play.Boot();
         Play.StartStage("Jungle 1");
         Deco2DHiena hyena = GameplayReceiver.instance.hiena;
-        Throw(Miss);
-        Throw(Miss);
+        Play.ThrowAndWait(Play.ThrowShort);
+        Play.ThrowAndWait(Play.ThrowShort);
         Assert.False(hyena.gameObject.activeSelf);
-        Throw(Miss);
+        Play.ThrowAndWait(Play.ThrowShort);
         Assert.True(hyena.gameObject.activeSelf);
         Assert.True(hyena.m_showPoints[0].Find("Hyena Pop").gameObject.activeSelf);
 
-        for (int i = 0; i < 3; i++) Throw(Play.ThrowAtBoss);
+        for (int i = 0; i < 3; i++) Play.ThrowAndWait(Play.ThrowAtBoss);
         Deco2DBird bird = GameplayReceiver.instance.bird;
         Assert.True(Play.Until(() => bird.gameObject.activeSelf, 6f));
         // The bird has no flight clip here: it is put into the cookie's path.
-        Miss();
+        Play.ThrowShort();
         Projectile2D cookie = UnityEngine.Object.FindObjectsOfType<Projectile2D>().Single(p => p.transform.position.y > -3);
         bird.transform.position = cookie.transform.position + (Vector3)cookie.GetComponent<Rigidbody2D>().velocity * Play.FrameTime;
         Play.Frames(1.5f);
@@ -170,7 +156,7 @@ public class StageTests
         Play.StartStage("Jungle 1");
         Assert.Equal(ammo.ToString(), Play.Text(Hud + "Ammo/Text"));
 
-        for (int i = 0; i < ammo; i++) Throw(Play.ThrowAtBoss);
+        for (int i = 0; i < ammo; i++) Play.ThrowAndWait(Play.ThrowAtBoss);
 
         Assert.Equal("0", Play.Text(Hud + "Ammo/Text"));
         Assert.True(Play.Until(() => Play.InState(end), 5f));
