@@ -163,6 +163,19 @@ public static class Play
         return Until(() => InState("Main.Win"), 5f);
     }
 
+    /// <summary>
+    /// Plays the stage with a single cookie and throws it short: out of ammo, the lost popup.
+    /// </summary>
+    public static bool LoseStage(string stage)
+    {
+        Find("Main.Map/Path Graph/" + stage).GetComponent<PathGraphNodeInfo>().ammoLimit = 1;
+        StartStage(stage);
+        ThrowShort();
+        bool lost = Until(() => InState("Main.Lost"), 6f);
+        Frames(0.5f);
+        return lost;
+    }
+
     static void Touch(Touch touch)
     {
         Input.SetTouches(touch);

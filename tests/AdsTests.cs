@@ -6,18 +6,6 @@ using Xunit;
 
 public class AdsTests
 {
-    // Stage 1 with a single cookie, thrown short: out of ammo, the lost popup.
-    static void LoseStageOne()
-    {
-        Play.Click("Main.Title/Play");
-        Play.Frames(0.5f);
-        Play.Find("Main.Map/Path Graph/Jungle 1").GetComponent<PathGraphNodeInfo>().ammoLimit = 1;
-        Play.StartStage("Jungle 1");
-        Play.ThrowShort();
-        Assert.True(Play.Until(() => Play.InState("Main.Lost"), 6f));
-        Play.Frames(0.5f);
-    }
-
     static void Surrender()
     {
         Play.Click("Main.Ingame - HUD/Pause");
@@ -33,7 +21,7 @@ public class AdsTests
         Chartboost.didDisplayInterstitial += l => interstitials++;
         Chartboost.didDisplayRewardedVideo += l => videos++;
 
-        LoseStageOne();
+        Assert.True(Play.LoseStage("Jungle 1"));
         Assert.True(Play.Find("Main.Lost/Watch Video").GetComponent<Button>().interactable);
         Play.Click("Main.Lost/Watch Video");
         Assert.True(Play.Until(() => Play.InState("Main.Ingame - HUD"), 3f));
@@ -56,7 +44,7 @@ public class AdsTests
         int shown = 0;
         Chartboost.didDisplayInterstitial += l => shown++;
 
-        LoseStageOne();
+        Assert.True(Play.LoseStage("Jungle 1"));
         Assert.False(Play.Find("Main.Lost/Watch Video").GetComponent<Button>().interactable);
         Play.Click("Main.Lost/Map");
         Assert.True(Play.Until(() => Play.InState("Main.Map"), 6f));

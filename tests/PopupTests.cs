@@ -7,25 +7,6 @@ using Xunit;
 
 public class PopupTests
 {
-    static PathGraphNodeInfo Stage(string name)
-    {
-        return Play.Find("Main.Map/Path Graph/" + name).GetComponent<PathGraphNodeInfo>();
-    }
-
-    /// <summary>
-    /// Stage 1 with a single cookie, thrown short: out of ammo, the lost popup.
-    /// </summary>
-    static void LoseStageOne()
-    {
-        Play.Click("Main.Title/Play");
-        Play.Frames(0.5f);
-        Stage("Jungle 1").ammoLimit = 1;
-        Play.StartStage("Jungle 1");
-        Play.ThrowShort();
-        Assert.True(Play.Until(() => Play.InState("Main.Lost"), 6f));
-        Play.Frames(0.5f);
-    }
-
     [Fact]
     public void PauseMenu_RetryRestartsTheStage()
     {
@@ -99,7 +80,7 @@ public class PopupTests
     public void EndPopup_RetryPlaysTheSameStageAgain()
     {
         Play.Boot();
-        LoseStageOne();
+        Assert.True(Play.LoseStage("Jungle 1"));
         GameplayReceiver first = GameplayReceiver.instance;
         Play.Click("Main.Lost/Retry");
         Assert.True(Play.Until(() => GameplayReceiver.instance != first && Play.InState("Main.Ingame - HUD"), 10f));
@@ -111,7 +92,7 @@ public class PopupTests
     {
         PlayGamesSavedGameClient.WriteSaved("buno.savegame", Encoding.ASCII.GetBytes("softCurrency,25;"), System.TimeSpan.Zero);
         Play.Boot(keepSaves: true);
-        LoseStageOne();
+        Assert.True(Play.LoseStage("Jungle 1"));
         Assert.Equal("25", Play.Text("Main.Lost/Total"));
 
         Play.Click("Main.Lost/Pay Seeds");
@@ -128,7 +109,7 @@ public class PopupTests
     public void EndPopup_PayingIsOffWithoutEnoughSeeds()
     {
         Play.Boot();
-        LoseStageOne();
+        Assert.True(Play.LoseStage("Jungle 1"));
         Assert.False(Play.Find("Main.Lost/Pay Seeds").GetComponent<UnityEngine.UI.Button>().interactable);
     }
 }
