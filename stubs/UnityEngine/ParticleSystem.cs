@@ -89,16 +89,9 @@ namespace UnityEngine
                 set { _system._rateOverTime = value; }
             }
 
-            public int burstCount { get { return _system._bursts.Length; } }
-
             public void SetBursts(Burst[] bursts)
             {
                 _system._bursts = bursts == null ? new Burst[0] : (Burst[])bursts.Clone();
-            }
-
-            public Burst GetBurst(int index)
-            {
-                return _system._bursts[index];
             }
         }
 
