@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// The character clips' animation events: Aim while aiming, and Fire on release.
+/// <summary>
+/// The character clips' animation events: Aim while aiming, and Fire on release.
+/// </summary>
 public class CharacterClipEvents : MonoBehaviour
 {
     public Weapon2D weapon;

@@ -1,7 +1,9 @@
 using System;
 using System.Reflection;
 
-// Sets private serialized fields, the way loading a scene or an asset would.
+/// <summary>
+/// Sets private serialized fields, the way loading a scene or an asset would.
+/// </summary>
 public static class Serialized
 {
     const BindingFlags kFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
