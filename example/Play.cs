@@ -1,4 +1,7 @@
 using System;
+using System.Reflection;
+using System.Text;
+using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -20,6 +23,29 @@ public static class Play
         SceneManager.LoadSceneAsync(Scenes.Preloader);
         Until(() => { if (onFrame != null) onFrame(0); return InState("Main.Title"); }, 30f);
         Frames(0.5f);
+    }
+
+    /// <summary>
+    /// The cloud saved game's name, as PlayerSaveData keeps it.
+    /// </summary>
+    public static readonly string SaveFile = (string)typeof(PlayerSaveData)
+        .GetField("saveGameFileName", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+
+    /// <summary>
+    /// Puts a saved game in the cloud, as an earlier session on another phone would have.
+    /// </summary>
+    public static void PutSave(string text)
+    {
+        PlayGamesSavedGameClient.WriteSaved(SaveFile, Encoding.ASCII.GetBytes(text), TimeSpan.Zero);
+    }
+
+    /// <summary>
+    /// The saved game's text; empty when nothing was saved.
+    /// </summary>
+    public static string SavedText()
+    {
+        byte[] saved = PlayGamesSavedGameClient.ReadSaved(SaveFile);
+        return saved == null ? string.Empty : Encoding.ASCII.GetString(saved);
     }
 
     public static void Frames(float seconds)

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using System.Text;
 using UnityEngine;
-using GooglePlayGames;
 
 /// <summary>
 /// The start: boots the game, picks the first stage on the map, steps through its pictures and
@@ -45,8 +43,7 @@ public static class Program
         Play.Frames(8f);
         Console.WriteLine("Seeds: " + Play.Text("Main.Win/Seeds/Earned") + ", total " + Play.Text("Main.Win/Seeds/Total"));
 
-        byte[] saved = PlayGamesSavedGameClient.ReadSaved("buno.savegame");
-        Console.WriteLine("Saved game: " + (saved == null ? "(none)" : Encoding.ASCII.GetString(saved)));
+        Console.WriteLine("Saved game: " + Play.SavedText());
         return Play.InState("Main.Win") ? 0 : 1;
     }
 }

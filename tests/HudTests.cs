@@ -1,6 +1,4 @@
 using System;
-using System.Text;
-using GooglePlayGames;
 using UnityEngine;
 using Xunit;
 
@@ -40,7 +38,7 @@ public class HudTests
     public void Hud_AlarmShowsMinutesAndSecondsLeftAndDistanceTheMetresWalked()
     {
         Play.Boot();
-        PlayGamesSavedGameClient.WriteSaved("buno.savegame", Encoding.ASCII.GetBytes("finishedLevels,name,Jungle 1,name,Jungle 2;"), TimeSpan.Zero);
+        Play.PutSave("finishedLevels,name,Jungle 1,name,Jungle 2;");
         Play.Boot(keepSaves: true);
         Play.Find("Main.Map/Path Graph/Jungle 3").GetComponent<PathGraphNodeInfo>().timeToLoose = 150;
         Play.StartStage("Jungle 3");

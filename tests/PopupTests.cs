@@ -1,6 +1,4 @@
 using System.Linq;
-using System.Text;
-using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.Analytics;
 using Xunit;
@@ -90,7 +88,7 @@ public class PopupTests
     [Fact]
     public void EndPopup_PayingSeedsGoesOnWithTheGame()
     {
-        PlayGamesSavedGameClient.WriteSaved("buno.savegame", Encoding.ASCII.GetBytes("softCurrency,25;"), System.TimeSpan.Zero);
+        Play.PutSave("softCurrency,25;");
         Play.Boot(keepSaves: true);
         Assert.True(Play.LoseStage("Jungle 1"));
         Assert.Equal("25", Play.Text("Main.Lost/Total"));
@@ -98,7 +96,7 @@ public class PopupTests
         Play.Click("Main.Lost/Pay Seeds");
         Assert.True(Play.Until(() => Play.InState("Main.Ingame - HUD"), 2f));
         Assert.Equal(15, PlayerSaveData.instance.currency);
-        Assert.Contains("softCurrency,15;", Encoding.ASCII.GetString(PlayGamesSavedGameClient.ReadSaved("buno.savegame")));
+        Assert.Contains("softCurrency,15;", Play.SavedText());
         Assert.Equal("1", Play.Text("Main.Ingame - HUD/Ammo/Text"));
         Play.ThrowAtBoss();
         Play.Frames(1.5f);

@@ -1,23 +1,13 @@
-using System;
-using System.Text;
-using GooglePlayGames;
 using UnityEngine;
 using Xunit;
 
 public class SaveTests
 {
-    const string SaveFile = "buno.savegame";
-
     static void BootWith(string saved)
     {
         Play.Boot();
-        PlayGamesSavedGameClient.WriteSaved(SaveFile, Encoding.ASCII.GetBytes(saved), TimeSpan.Zero);
+        Play.PutSave(saved);
         Play.Boot(keepSaves: true);
-    }
-
-    static string Saved()
-    {
-        return Encoding.ASCII.GetString(PlayGamesSavedGameClient.ReadSaved(SaveFile));
     }
 
     static void WinJungle1WithThreeHits()
@@ -40,7 +30,7 @@ public class SaveTests
         Assert.Equal("250", Play.Text("Main.Title/Seeds"));
         // Jungle 10 is finished, so the rate prompt counts down on load and the save is rewritten.
         Assert.Equal(2, PlayerSaveData.instance.rateStartups);
-        Assert.Equal("version,1.0.3;" + progress, Saved());
+        Assert.Equal("version,1.0.3;" + progress, Play.SavedText());
         Assert.False(Play.Find("Main.Title/Load Lock").gameObject.activeSelf);
     }
 
@@ -50,8 +40,8 @@ public class SaveTests
         Play.Boot();
         WinJungle1WithThreeHits();
 
-        Assert.Contains(",totalShots,3,lessFailedHits,0,lessDistanceWalked,0,maxCombo,3;", Saved());
-        Assert.Contains("softCurrency,100;", Saved());
+        Assert.Contains(",totalShots,3,lessFailedHits,0,lessDistanceWalked,0,maxCombo,3;", Play.SavedText());
+        Assert.Contains("softCurrency,100;", Play.SavedText());
     }
 
     [Fact]
@@ -60,8 +50,8 @@ public class SaveTests
         BootWith("finishedLevels,name,Jungle 1,bestTime,2.5,totalShots,9,lessFailedHits,4,lessDistanceWalked,0,maxCombo,7;softCurrency,10;");
         WinJungle1WithThreeHits();
 
-        Assert.Contains("finishedLevels,name,Jungle 1,bestTime,2.5,totalShots,3,lessFailedHits,0,lessDistanceWalked,0,maxCombo,7;", Saved());
-        Assert.Contains("softCurrency,110;", Saved());
+        Assert.Contains("finishedLevels,name,Jungle 1,bestTime,2.5,totalShots,3,lessFailedHits,0,lessDistanceWalked,0,maxCombo,7;", Play.SavedText());
+        Assert.Contains("softCurrency,110;", Play.SavedText());
         Assert.Single(PlayerSaveData.instance.finishedLevels);
     }
 

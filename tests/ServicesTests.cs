@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Text;
 using Assets.SimpleAndroidNotifications;
 using GooglePlayGames;
 using UnityEngine;
@@ -17,7 +16,7 @@ public class ServicesTests
     static void BootWithSave(string save, int startups = 0)
     {
         Engine.Reset();
-        PlayGamesSavedGameClient.WriteSaved("buno.savegame", Encoding.ASCII.GetBytes(save), TimeSpan.Zero);
+        Play.PutSave(save);
         bool set = false;
         Play.Boot(true, frame => {
             PlayerSaveData data = UnityEngine.Object.FindObjectsOfType<PlayerSaveData>().FirstOrDefault();

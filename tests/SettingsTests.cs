@@ -1,6 +1,4 @@
 using System.Linq;
-using System.Text;
-using GooglePlayGames;
 using UnityEngine;
 using Xunit;
 
@@ -16,11 +14,6 @@ public class SettingsTests
     static string[] ShownStages()
     {
         return Play.Find("Main.Map/Path Graph").GetComponentsInChildren<PathGraphNodeInfo>(false).Select(n => n.name).ToArray();
-    }
-
-    static string Saved()
-    {
-        return Encoding.ASCII.GetString(PlayGamesSavedGameClient.ReadSaved("buno.savegame") ?? new byte[0]);
     }
 
     [Fact]
@@ -67,15 +60,15 @@ public class SettingsTests
         Play.Frames(0.1f);
         Assert.Equal(new[] { "Jungle 1", "Jungle 2", "Jungle 3" }, ShownStages());
         Assert.Equal("1000", Play.Text("Main.Title/Seeds"));
-        Assert.DoesNotContain("1000", Saved());
+        Assert.DoesNotContain("1000", Play.SavedText());
 
         PlayerSaveData.instance.ResetProgress();
         PlayerSaveData.instance.ResetPurchases();
         Play.Frames(0.1f);
         Assert.Equal(new[] { "Jungle 1" }, ShownStages());
         Assert.Equal("0", Play.Text("Main.Title/Seeds"));
-        Assert.Contains("finishedLevels;", Saved());
-        Assert.Contains("softCurrency,0;", Saved());
+        Assert.Contains("finishedLevels;", Play.SavedText());
+        Assert.Contains("softCurrency,0;", Play.SavedText());
     }
 
     [Theory]
@@ -86,7 +79,7 @@ public class SettingsTests
     {
         Engine.Reset();
         string row = finished == "" ? "finishedLevels;" : "finishedLevels,name," + finished + ";";
-        PlayGamesSavedGameClient.WriteSaved("buno.savegame", Encoding.ASCII.GetBytes(row), System.TimeSpan.FromMinutes(5));
+        Play.PutSave(row);
         Play.Boot(keepSaves: true);
         Play.Click("Main.Title/Play");
         Play.Frames(0.5f);

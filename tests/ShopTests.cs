@@ -1,6 +1,3 @@
-using System;
-using System.Text;
-using GooglePlayGames;
 using UnityEngine;
 using Xunit;
 
@@ -12,15 +9,10 @@ public class ShopTests
     static void OpenShopWithSave(string save)
     {
         Engine.Reset();
-        PlayGamesSavedGameClient.WriteSaved("buno.savegame", Encoding.ASCII.GetBytes(save), TimeSpan.Zero);
+        Play.PutSave(save);
         Play.Boot(keepSaves: true);
         Play.Click("Main.Title/Shop");
         Assert.True(Play.Until(() => Play.InState("Main.Shop"), 2f));
-    }
-
-    static string Saved()
-    {
-        return Encoding.ASCII.GetString(PlayGamesSavedGameClient.ReadSaved("buno.savegame"));
     }
 
     static bool PriceShown(string skin)
@@ -40,8 +32,8 @@ public class ShopTests
         Play.Click(Shop + "Skin Gold/Panel");
         Assert.False(PriceShown("Gold"));
         Assert.True(PriceShown("Default"));
-        Assert.Contains("softCurrency,50;currentSelectedSkin,Gold;", Saved());
-        Assert.Contains("boughtItemIds,Gold;", Saved());
+        Assert.Contains("softCurrency,50;currentSelectedSkin,Gold;", Play.SavedText());
+        Assert.Contains("boughtItemIds,Gold;", Play.SavedText());
 
         Play.Click(Shop + "Close");
         Assert.True(Play.Until(() => Play.InState("Main.Title"), 2f));
@@ -72,12 +64,12 @@ public class ShopTests
         Play.Click(Shop + "Skin Fan/Panel");
         Assert.Single(Application.openedURLs, u => u.Contains("facebook.com"));
         Assert.Equal("0", Play.Text(Shop + "Seeds"));
-        Assert.Contains("boughtItemIds,Fan;", Saved());
+        Assert.Contains("boughtItemIds,Fan;", Play.SavedText());
         Assert.Equal("Default", PlayerSaveData.instance.currentSelectedSkin);
 
         Play.Click(Shop + "Skin Fan/Panel");
         Assert.Single(Application.openedURLs);
-        Assert.Contains("currentSelectedSkin,Fan;", Saved());
+        Assert.Contains("currentSelectedSkin,Fan;", Play.SavedText());
     }
 
     [Fact]
@@ -94,6 +86,6 @@ public class ShopTests
         Assert.True(PriceShown("Gold"));
         Assert.Equal("Equip", Play.Text(Shop + "Skin Gold/Price"));
         Assert.Equal(0, PlayerSaveData.instance.currency);
-        Assert.Contains("currentSelectedSkin,Default;", Saved());
+        Assert.Contains("currentSelectedSkin,Default;", Play.SavedText());
     }
 }

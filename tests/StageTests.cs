@@ -1,7 +1,4 @@
-using System;
 using System.Linq;
-using System.Text;
-using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.Analytics;
 using Xunit;
@@ -14,7 +11,7 @@ public class StageTests
     static void BootWithStagesOpen()
     {
         Play.Boot();
-        PlayGamesSavedGameClient.WriteSaved("buno.savegame", Encoding.ASCII.GetBytes("finishedLevels,name,Jungle 1,name,Jungle 2;"), TimeSpan.Zero);
+        Play.PutSave("finishedLevels,name,Jungle 1,name,Jungle 2;");
         Play.Boot(keepSaves: true);
     }
 
