@@ -32,11 +32,14 @@ public static class Play
         .GetField("saveGameFileName", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 
     /// <summary>
-    /// Puts a saved game in the cloud, as an earlier session on another phone would have.
+    /// Starts the game on a new phone whose cloud save already holds the text, as an earlier
+    /// session elsewhere would have left it.
     /// </summary>
-    public static void PutSave(string text)
+    public static void BootWithSave(string text, Action<int> onFrame = null)
     {
+        Engine.Reset();
         PlayGamesSavedGameClient.WriteSaved(SaveFile, Encoding.ASCII.GetBytes(text), TimeSpan.Zero);
+        Boot(true, onFrame);
     }
 
     /// <summary>

@@ -37,9 +37,7 @@ public class HudTests
     [Fact]
     public void Hud_AlarmShowsMinutesAndSecondsLeftAndDistanceTheMetresWalked()
     {
-        Play.Boot();
-        Play.PutSave("finishedLevels,name,Jungle 1,name,Jungle 2;");
-        Play.Boot(keepSaves: true);
+        Play.BootWithSave("finishedLevels,name,Jungle 1,name,Jungle 2;");
         Play.Find("Main.Map/Path Graph/Jungle 3").GetComponent<PathGraphNodeInfo>().timeToLoose = 150;
         Play.StartStage("Jungle 3");
 

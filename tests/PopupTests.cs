@@ -88,8 +88,7 @@ public class PopupTests
     [Fact]
     public void EndPopup_PayingSeedsGoesOnWithTheGame()
     {
-        Play.PutSave("softCurrency,25;");
-        Play.Boot(keepSaves: true);
+        Play.BootWithSave("softCurrency,25;");
         Assert.True(Play.LoseStage("Jungle 1"));
         Assert.Equal("25", Play.Text("Main.Lost/Total"));
 

@@ -3,13 +3,6 @@ using Xunit;
 
 public class SaveTests
 {
-    static void BootWith(string saved)
-    {
-        Play.Boot();
-        Play.PutSave(saved);
-        Play.Boot(keepSaves: true);
-    }
-
     static void WinJungle1WithThreeHits()
     {
         Play.Find("Main.Map/Path Graph/Jungle 1").GetComponent<PathGraphNodeInfo>().enemyLife = 60;
@@ -25,7 +18,7 @@ public class SaveTests
         string progress = "finishedLevels,name,Jungle 1,bestTime,12.5,totalShots,5,lessFailedHits,1,lessDistanceWalked,2,maxCombo,3," +
                           "name,Jungle 10,bestTime,40,totalShots,9,lessFailedHits,0,lessDistanceWalked,0,maxCombo,2;" +
                           "cookieCharge,2;lastPlayedLevel,Jungle 1;softCurrency,250;currentSelectedSkin,Gold;,isFirstTimeCookie,False;boughtItemIds,Gold;";
-        BootWith("version,1.0.0;" + progress);
+        Play.BootWithSave("version,1.0.0;" + progress);
 
         Assert.Equal("250", Play.Text("Main.Title/Seeds"));
         // Jungle 10 is finished, so the rate prompt counts down on load and the save is rewritten.
@@ -47,7 +40,7 @@ public class SaveTests
     [Fact]
     public void Win_KeepsTheBetterOfTheSavedAndTheNewResults()
     {
-        BootWith("finishedLevels,name,Jungle 1,bestTime,2.5,totalShots,9,lessFailedHits,4,lessDistanceWalked,0,maxCombo,7;softCurrency,10;");
+        Play.BootWithSave("finishedLevels,name,Jungle 1,bestTime,2.5,totalShots,9,lessFailedHits,4,lessDistanceWalked,0,maxCombo,7;softCurrency,10;");
         WinJungle1WithThreeHits();
 
         Assert.Contains("finishedLevels,name,Jungle 1,bestTime,2.5,totalShots,3,lessFailedHits,0,lessDistanceWalked,0,maxCombo,7;", Play.SavedText());
@@ -61,7 +54,7 @@ public class SaveTests
     [InlineData("version;finishedLevels,name,Jungle 2,stars,3;softCurrency,7;isFirstTimeCookie,False", "7", false, 1)]
     public void LoadData_MalformedRowsFallBackToDefaults(string saved, string seeds, bool firstCookie, int finished)
     {
-        BootWith(saved);
+        Play.BootWithSave(saved);
 
         Assert.Equal(seeds, Play.Text("Main.Title/Seeds"));
         Assert.Equal(firstCookie, PlayerSaveData.instance.isFirstTimeCookie);

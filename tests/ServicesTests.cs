@@ -11,16 +11,14 @@ public class ServicesTests
 {
     const string MarketPage = "market://details?id=com.example.cookiegame";
 
-    // Launches on a phone whose cloud save holds the given text; startups, when given, is put in
-    // the rate countdown before the save loads.
-    static void BootWithSave(string save, int startups = 0)
+    // Launches on a phone whose cloud save holds the given text, with the rate countdown at
+    // startups before the save loads.
+    static void BootWithRateCountdown(string save, int startups)
     {
-        Engine.Reset();
-        Play.PutSave(save);
         bool set = false;
-        Play.Boot(true, frame => {
+        Play.BootWithSave(save, frame => {
             PlayerSaveData data = UnityEngine.Object.FindObjectsOfType<PlayerSaveData>().FirstOrDefault();
-            if (startups == 0 || set || data == null) return;
+            if (set || data == null) return;
             data.rateStartups = startups;
             set = true;
         });
@@ -75,7 +73,7 @@ public class ServicesTests
     [Fact]
     public void Rate_PromptAtTheEndOfTheCountdownOpensTheStorePage()
     {
-        BootWithSave("finishedLevels,name,Jungle 10,lessFailedHits,2;", startups: 1);
+        BootWithRateCountdown("finishedLevels,name,Jungle 10,lessFailedHits,2;", 1);
         Assert.True(Play.Until(() => Play.InState("Main.Rate"), 2f));
 
         Play.Click("Main.Rate/Rate");
@@ -89,7 +87,7 @@ public class ServicesTests
     [InlineData("Never", -1)]
     public void Rate_LaterRestartsTheCountdownNeverStopsIt(string button, int startups)
     {
-        BootWithSave("finishedLevels,name,Jungle 10,lessFailedHits,2;", startups: 1);
+        BootWithRateCountdown("finishedLevels,name,Jungle 10,lessFailedHits,2;", 1);
         Assert.True(Play.Until(() => Play.InState("Main.Rate"), 2f));
         Play.Click("Main.Rate/" + button);
         Assert.True(Play.Until(() => Play.InState("Main.Title"), 2f));
@@ -100,7 +98,7 @@ public class ServicesTests
     [Fact]
     public void Rate_NoCountdownBeforeTheLastJungleStage()
     {
-        BootWithSave("finishedLevels,name,Jungle 1,lessFailedHits,2;", startups: 1);
+        BootWithRateCountdown("finishedLevels,name,Jungle 1,lessFailedHits,2;", 1);
         Play.Frames(1f);
         Assert.True(Play.InState("Main.Title"));
         Assert.Equal(1, PlayerSaveData.instance.rateStartups);

@@ -77,10 +77,7 @@ public class SettingsTests
     [InlineData("Jungle 3", new[] { "Jungle 1", "Jungle 3" })]
     public void Map_ShowsStartFinishedAndNextToFinished(string finished, string[] shown)
     {
-        Engine.Reset();
-        string row = finished == "" ? "finishedLevels;" : "finishedLevels,name," + finished + ";";
-        Play.PutSave(row);
-        Play.Boot(keepSaves: true);
+        Play.BootWithSave(finished == "" ? "finishedLevels;" : "finishedLevels,name," + finished + ";");
         Play.Click("Main.Title/Play");
         Play.Frames(0.5f);
 

@@ -8,9 +8,7 @@ public class ShopTests
     // Launches on a phone whose cloud save holds the given text, and opens the shop.
     static void OpenShopWithSave(string save)
     {
-        Engine.Reset();
-        Play.PutSave(save);
-        Play.Boot(keepSaves: true);
+        Play.BootWithSave(save);
         Play.Click("Main.Title/Shop");
         Assert.True(Play.Until(() => Play.InState("Main.Shop"), 2f));
     }

@@ -8,12 +8,7 @@ public class StageTests
     const string Hud = "Main.Ingame - HUD/";
 
     // A save listing Jungle 1 and 2 as finished opens all three stages on the map.
-    static void BootWithStagesOpen()
-    {
-        Play.Boot();
-        Play.PutSave("finishedLevels,name,Jungle 1,name,Jungle 2;");
-        Play.Boot(keepSaves: true);
-    }
+    const string StagesOpen = "finishedLevels,name,Jungle 1,name,Jungle 2;";
 
     static PathGraphNodeInfo Node(string stage)
     {
@@ -49,7 +44,7 @@ public class StageTests
     [Fact]
     public void Win_ReachingTheEscapeDistance()
     {
-        BootWithStagesOpen();
+        Play.BootWithSave(StagesOpen);
         Play.StartStage("Jungle 3");
 
         Play.Walk(5f);
@@ -66,7 +61,7 @@ public class StageTests
     [InlineData("Die")]
     public void Lose_PlaysALoseSoundAndShowsTheLostPopup(string reason)
     {
-        BootWithStagesOpen();
+        Play.BootWithSave(StagesOpen);
         if (reason == "OutOfAmmo")
         {
             Play.StartStage("Jungle 2");
