@@ -254,12 +254,11 @@ public static class Scenes
         RectTransform unlockAll = (RectTransform)Button("Unlock Everything", title.transform, iap.PurchaseUnlockEverything).transform;
         Button("Restore", title.transform, iap.RestorePurchases);
         RectTransform loadLock = Rect("Load Lock", title.transform);
-        Make("Volume", title.transform, typeof(Slider));
 
         // Map
         GameObject map = Canvas("Main.Map", camT);
         Button("Back", map.transform, () => CameraAnimator.SetTrigger("Main Menu"));
-        PathGraphNodeInfo[] stages = BuildMap(map.transform);
+        BuildMap(map.transform);
 
         // Loading
         GameObject loading = Canvas("Main.Loading", camT);
@@ -355,7 +354,7 @@ public static class Scenes
     /// Three jungle stages; each node links back to the one before it, so finishing a stage unlocks
     /// the next.
     /// </summary>
-    static PathGraphNodeInfo[] BuildMap(Transform parent)
+    static void BuildMap(Transform parent)
     {
         GameObject graphGo = Make("Path Graph", parent, typeof(PathGraph), typeof(Zoom2D));
         AudioSource click = graphGo.AddComponent<AudioSource>();
@@ -394,7 +393,6 @@ public static class Scenes
         stages[2].timeToLoose = 45f;
         stages[2].escapeDistance = 8;
         stages[2].softCurrency = 150;
-        return stages;
     }
 
     static void BuildHud(GameObject hudGo, PlayerSaveData save)

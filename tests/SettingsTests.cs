@@ -20,7 +20,7 @@ public class SettingsTests
     public void Sound_VolumeSetsDecibelsWithPreviewAndEffectsPlay()
     {
         Play.Boot();
-        // The title's Volume slider is not wired in the scene; this is the call it would make.
+        // The call a volume slider makes.
         AudioSettings settings = Object.FindObjectsOfType<AudioSettings>().Single();
         settings.SetFloat(0.5f);
 
