@@ -20,8 +20,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
         public T[] GetComponentsInParent<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInParent<T>(includeInactive); }
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_GameObject.SendMessage(methodName, value, options); }
-        public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, null, options); }
         public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_GameObject.SendMessageUpwards(methodName, value, options); }
         public void SendMessageUpwards(string methodName, SendMessageOptions options) { m_GameObject.SendMessageUpwards(methodName, null, options); }
 
@@ -86,15 +84,6 @@ namespace UnityEngine
         public bool IsInvoking(string methodName)
         {
             return Engine.s_Invokes.Exists(i => !i.dead && i.owner == this && i.method == methodName);
-        }
-
-        // For the physics stand-in: calls methodName on every enabled behaviour of go that has it.
-        internal static bool SendToObject(GameObject go, string methodName, object arg)
-        {
-            bool any = false;
-            foreach (Component c in go.m_Components.ToArray())
-                if (!c.m_Destroyed && c.IsOn && !(c is Transform)) any |= Engine.Send(c, methodName, arg);
-            return any;
         }
     }
 

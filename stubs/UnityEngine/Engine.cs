@@ -48,7 +48,6 @@ namespace UnityEngine
 
         public static void ApplicationPause(bool paused) { Broadcast("OnApplicationPause", paused, false); }
         public static void ApplicationFocus(bool focus) { Broadcast("OnApplicationFocus", focus, false); }
-        public static void Quit() { Broadcast("OnApplicationQuit", null, false); }
 
         public static void Reset(bool keepSaves = false)
         {

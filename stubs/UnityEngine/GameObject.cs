@@ -75,12 +75,8 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            if (type == typeof(Transform)) return m_Transform;
-            if (type == typeof(RectTransform))
-            {
-                if (!(m_Transform is RectTransform)) m_Transform = m_Transform.ReplaceWith(new RectTransform());
-                return m_Transform;
-            }
+            // The transform is made with the object (a RectTransform when its types list one).
+            if (typeof(Transform).IsAssignableFrom(type)) return m_Transform;
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 Type need = req.m_Type;
@@ -150,14 +146,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = SendHere(methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
         public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             bool any = false;
@@ -167,7 +155,9 @@ namespace UnityEngine
 
         public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
 
-        bool SendHere(string methodName, object value)
+        // Calls the method on every component of this object that has it; the physics sends its
+        // messages through here too.
+        internal bool SendHere(string methodName, object value)
         {
             if (m_Destroyed || !activeInHierarchy) return false;
             bool any = false;

@@ -20,13 +20,11 @@ namespace UnityEngine
     {
         [SerializeField] internal float m_Mass = 1f;
         [SerializeField] internal float m_GravityScale = 1f;
-        [SerializeField] internal bool m_IsKinematic;
 
         public Vector2 velocity { get; set; }
         public float angularVelocity { get; set; }
         public float mass { get { return m_Mass; } set { m_Mass = value; } }
         public float gravityScale { get { return m_GravityScale; } set { m_GravityScale = value; } }
-        public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
 
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
@@ -95,7 +93,7 @@ namespace UnityEngine
                 if (!go.activeInHierarchy) continue;
                 foreach (Rigidbody2D rb in go.GetComponents<Rigidbody2D>())
                 {
-                    if (!rb.isKinematic) rb.velocity += gravity * rb.gravityScale * dt;
+                    rb.velocity += gravity * rb.gravityScale * dt;
                     rb.transform.position += (Vector3)(rb.velocity * dt);
                 }
                 foreach (BoxCollider2D c in go.GetComponents<BoxCollider2D>())
@@ -165,10 +163,10 @@ namespace UnityEngine
             if (to == null) return;
             GameObject go = to.gameObject;
             if (go == null || !go.activeInHierarchy) return;
-            MonoBehaviour.SendToObject(go, message, arg);
+            go.SendHere(message, arg);
             Rigidbody2D body = to.GetComponentInParent<Rigidbody2D>();
             if (body != null && !ReferenceEquals(body.gameObject, go))
-                MonoBehaviour.SendToObject(body.gameObject, message, arg);
+                body.gameObject.SendHere(message, arg);
         }
 
         internal static void ResetState()

@@ -20,8 +20,8 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get { return m_Parent is null ? m_LocalPosition : m_Parent.ToWorld(m_LocalPosition); }
-            set { m_LocalPosition = m_Parent is null ? value : m_Parent.ToLocal(value); }
+            get { return m_Parent is null ? m_LocalPosition : m_Parent.localToWorldMatrix.MultiplyPoint(m_LocalPosition); }
+            set { m_LocalPosition = m_Parent is null ? value : m_Parent.worldToLocalMatrix.MultiplyPoint(value); }
         }
 
         public Quaternion rotation
@@ -46,20 +46,6 @@ namespace UnityEngine
         }
 
         public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
-
-        internal Vector3 ToWorld(Vector3 p)
-        {
-            Vector3 r = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
-            return m_Parent is null ? r : m_Parent.ToWorld(r);
-        }
-
-        internal Vector3 ToLocal(Vector3 p)
-        {
-            if (!(m_Parent is null)) p = m_Parent.ToLocal(p);
-            Vector3 s = m_LocalScale;
-            var inv = new Vector3(s.x == 0f ? 0f : 1f / s.x, s.y == 0f ? 0f : 1f / s.y, s.z == 0f ? 0f : 1f / s.z);
-            return Vector3.Scale(inv, Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition));
-        }
 
         // Setting the parent keeps the local values.
         public Transform parent
@@ -98,22 +84,6 @@ namespace UnityEngine
                 t = next;
             }
             return t;
-        }
-
-        // AddComponent<RectTransform>() swaps the plain Transform for a RectTransform in place.
-        internal Transform ReplaceWith(Transform r)
-        {
-            r.m_LocalPosition = m_LocalPosition;
-            r.m_LocalRotation = m_LocalRotation;
-            r.m_LocalScale = m_LocalScale;
-            r.m_Parent = m_Parent;
-            r.m_Children = m_Children;
-            foreach (Transform child in m_Children) child.m_Parent = r;
-            if (!(m_Parent is null)) m_Parent.m_Children[m_Parent.m_Children.IndexOf(this)] = r;
-            r.m_GameObject = m_GameObject;
-            m_GameObject.m_Components[m_GameObject.m_Components.IndexOf(this)] = r;
-            m_Destroyed = true;
-            return r;
         }
     }
 
