@@ -12,9 +12,6 @@ namespace UnityEngine.Analytics
         public static readonly List<KeyValuePair<string, IDictionary<string, object>>> sent =
             new List<KeyValuePair<string, IDictionary<string, object>>>();
 
-        // Host-visible: the user id last set.
-        public static string userId;
-
         public static void CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
             var copy = eventData != null ? new Dictionary<string, object>(eventData) : new Dictionary<string, object>();
@@ -32,14 +29,12 @@ namespace UnityEngine.Analytics
 
         public static void SetUserId(string userId)
         {
-            Analytics.userId = userId;
             Console.WriteLine("Analytics: user id " + userId);
         }
 
         internal static void ResetState()
         {
             sent.Clear();
-            userId = null;
         }
     }
 }

@@ -4,10 +4,8 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         [SerializeField] internal float m_OrthographicSize = 5f;
-        [SerializeField] internal bool m_Orthographic = true;
 
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
-        public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
 
         public static Camera main
         {

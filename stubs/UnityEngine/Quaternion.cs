@@ -99,45 +99,6 @@ namespace UnityEngine
             return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
         }
 
-        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
-        {
-            Vector3 fz = forward.normalized;
-            if (fz.sqrMagnitude == 0f) return identity;
-            Vector3 rx = Vector3.Cross(upwards, fz);
-            if (rx.sqrMagnitude < 1e-10f) return FromToRotation(Vector3.forward, fz);
-            rx = rx.normalized;
-            Vector3 uy = Vector3.Cross(fz, rx);
-            // Columns of the rotation matrix are rx, uy, fz.
-            double m00 = rx.x, m01 = uy.x, m02 = fz.x;
-            double m10 = rx.y, m11 = uy.y, m12 = fz.y;
-            double m20 = rx.z, m21 = uy.z, m22 = fz.z;
-            double tr = m00 + m11 + m22;
-            double qx, qy, qz, qw;
-            if (tr > 0)
-            {
-                double s = Math.Sqrt(tr + 1.0) * 2.0;
-                qw = 0.25 * s; qx = (m21 - m12) / s; qy = (m02 - m20) / s; qz = (m10 - m01) / s;
-            }
-            else if (m00 > m11 && m00 > m22)
-            {
-                double s = Math.Sqrt(1.0 + m00 - m11 - m22) * 2.0;
-                qw = (m21 - m12) / s; qx = 0.25 * s; qy = (m01 + m10) / s; qz = (m02 + m20) / s;
-            }
-            else if (m11 > m22)
-            {
-                double s = Math.Sqrt(1.0 + m11 - m00 - m22) * 2.0;
-                qw = (m02 - m20) / s; qx = (m01 + m10) / s; qy = 0.25 * s; qz = (m12 + m21) / s;
-            }
-            else
-            {
-                double s = Math.Sqrt(1.0 + m22 - m00 - m11) * 2.0;
-                qw = (m10 - m01) / s; qx = (m02 + m20) / s; qy = (m12 + m21) / s; qz = 0.25 * s;
-            }
-            return Normalize(new Quaternion((float)qx, (float)qy, (float)qz, (float)qw));
-        }
-
-        public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
-
         static Quaternion Normalize(Quaternion q)
         {
             float n = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);

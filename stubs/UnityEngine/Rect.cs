@@ -21,16 +21,6 @@ namespace UnityEngine
         public Vector2 size { get { return new Vector2(m_width, m_height); } }
         public Vector2 center { get { return new Vector2(m_x + m_width / 2f, m_y + m_height / 2f); } }
 
-        public float xMin { get { return Math.Min(m_x, m_x + m_width); } }
-        public float yMin { get { return Math.Min(m_y, m_y + m_height); } }
-        public float xMax { get { return Math.Max(m_x, m_x + m_width); } }
-        public float yMax { get { return Math.Max(m_y, m_y + m_height); } }
-
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
         public static bool operator ==(Rect a, Rect b) { return a.Equals(b); }
         public static bool operator !=(Rect a, Rect b) { return !a.Equals(b); }
 
