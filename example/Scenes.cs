@@ -20,7 +20,7 @@ public static class Scenes
     static AudioMixerGroup sfxGroup;
     static AnimatorController bossController;
     static Skin2DWithEffect[] skins;
-    static Sprite characterSprite, bossSprite, cookieSprite, pictureSprite, blankSprite;
+    static Sprite characterSprite, bossSprite, cookieSprite, birdSprite, pictureSprite, blankSprite;
 
     public static void Register()
     {
@@ -146,6 +146,7 @@ public static class Scenes
         characterSprite = Blank(100, 200);
         bossSprite = Blank(300, 400);
         cookieSprite = Blank(30, 30);
+        birdSprite = Blank(300, 200);
         pictureSprite = Blank(1280, 720);
         blankSprite = Blank(10, 10);
 
@@ -155,10 +156,11 @@ public static class Scenes
             Skin("Fan", Skin2DWithEffect.BuyMode.VisitFacebook, 100, 2.3f, 10, 4),
         };
 
-        // The boss: the base layer turns its colliders on; the action layer eats and shakes.
+        // The boss: the base layer turns its colliders on and walks it at its speed; the action
+        // layer eats and shakes.
         bossController = new AnimatorController();
         AnimatorControllerLayer baseLayer = bossController.AddLayer("Base Layer");
-        AnimatorState idle = baseLayer.AddState("Idle", 1f, Behaviour<EnableCollidersBehaviour>());
+        AnimatorState idle = baseLayer.AddState("Idle", 1f, Behaviour<EnableCollidersBehaviour>(), Behaviour<JumpBehaviour>());
         idle.AddTransition(baseLayer.AddState("Celebrate").AddTransition(idle, "Reset"), "Celebrate");
         idle.AddTransition(baseLayer.AddState("Sad").AddTransition(idle, "Reset"), "Sad");
         AnimatorControllerLayer actions = bossController.AddLayer("Actions");
@@ -382,14 +384,18 @@ public static class Scenes
         graph.OnAfterDeserialize();
 
         // Stage 1 opens with two pictures and the first tutorial; stage 2 limits the ammo; stage 3
-        // is an escape against the clock.
+        // is an escape against the clock. The boss catches a player who stands still after about
+        // half a minute, on stage 3 only once the alarm has run out.
         stages[0].vignettesStart = new PathGraphNodeInfo.Vignette[] {
             new PathGraphNodeInfo.Vignette { image = pictureSprite, localizedItem = Item("A hungry gorilla wakes up.", "Un gorila hambriento despierta.") },
             new PathGraphNodeInfo.Vignette { image = pictureSprite, localizedItem = Item("Feed it before it catches you!", "¡Dale de comer antes de que te atrape!") },
         };
         Serialized.Set(stages[0], "tutorial", PathGraphNodeInfo.TutorialType.Startup);
+        stages[0].bossSpeed = 0.18f;
+        stages[1].bossSpeed = 0.2f;
         stages[1].ammoLimit = 6;
         stages[1].softCurrency = 120;
+        stages[2].bossSpeed = 0.1f;
         stages[2].timeToLoose = 45f;
         stages[2].escapeDistance = 8;
         stages[2].softCurrency = 150;
@@ -586,7 +592,8 @@ public static class Scenes
 
         // The boss.
         GameObject bossGo = At(Body("Boss", root, bossSprite, 3, 4, "Enemy"), 4, -1);
-        bossGo.AddComponent<Animator>();
+        // The controller's default: the boss faces the character.
+        bossGo.AddComponent<Animator>().SetFloat("Orientation", -1);
         bossGo.GetComponent<Rigidbody2D>().gravityScale = 0;
         Boss2D boss = bossGo.AddComponent<Boss2D>();
         boss.sfxEat = Sound("Eat", bossGo.transform, 0.5f);
@@ -610,12 +617,25 @@ public static class Scenes
         receiver.snowRoot = Inactive(Make("Snow", root)).transform;
         Particles("Snow Flakes", receiver.snowRoot).gameObject.tag = "Weather";
 
-        // The bird flies in at the combo; the hyena laughs after misses.
-        GameObject bird = Inactive(At(Make("Bird", root, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(Deco2DBird)), 0, 2));
+        // The bird flies in at the combo and out at the far edge; the hyena laughs after misses.
+        GameObject bird = Inactive(At(Make("Bird", root, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(Rigidbody2D), typeof(Deco2DBird), typeof(BirdClipFlight)), 0, 2));
         bird.tag = "Deco";
-        bird.GetComponent<SpriteRenderer>().sprite = cookieSprite;
+        bird.GetComponent<SpriteRenderer>().sprite = birdSprite;
+        bird.GetComponent<BoxCollider2D>().size = new Vector2(3, 2);
+        bird.GetComponent<Rigidbody2D>().gravityScale = 0;
         bird.GetComponent<Deco2DBird>().sfxHit = Sound("Bird Hit", bird.transform, 0.3f);
         receiver.bird = bird.GetComponent<Deco2DBird>();
+        // The screen's edges: triggers kept at the camera's sides (the bird's body lets them meet).
+        // AttachToCamera comes last, so it keeps the offset they were placed at.
+        foreach (string side in new string[] { "Left", "Right" })
+        {
+            Vector3 at = Camera.main.ViewportToWorldPoint(new Vector3(side == "Left" ? 0 : 1, 0.5f, 0));
+            GameObject edge = At(Make(side + " Edge", root, typeof(BoxCollider2D)), at.x, at.y);
+            edge.tag = side;
+            edge.GetComponent<BoxCollider2D>().isTrigger = true;
+            edge.GetComponent<BoxCollider2D>().size = new Vector2(0.1f, 20);
+            edge.AddComponent<AttachToCamera>();
+        }
         GameObject hyena = Inactive(At(Make("Hyena", root, typeof(SpriteRenderer), typeof(Deco2DHiena)), -8, -2));
         Deco2DHiena hiena = hyena.GetComponent<Deco2DHiena>();
         hiena.m_character2D = character.transform;

@@ -38,7 +38,9 @@ public class HudTests
     public void Hud_AlarmShowsMinutesAndSecondsLeftAndDistanceTheMetresWalked()
     {
         Play.BootWithSave("finishedLevels,name,Jungle 1,name,Jungle 2;");
-        Play.Find("Main.Map/Path Graph/Jungle 3").GetComponent<PathGraphNodeInfo>().timeToLoose = 150;
+        PathGraphNodeInfo stage = Play.Find("Main.Map/Path Graph/Jungle 3").GetComponent<PathGraphNodeInfo>();
+        stage.timeToLoose = 150;
+        stage.bossSpeed = 0;
         Play.StartStage("Jungle 3");
 
         Assert.Equal("2:29 / 2:30", Text("Alarm"));
@@ -56,6 +58,7 @@ public class HudTests
     public void Hud_ChronoCountsUpInMinutesWithNoTimeLimit()
     {
         Play.Boot();
+        Play.Find("Main.Map/Path Graph/Jungle 1").GetComponent<PathGraphNodeInfo>().bossSpeed = 0;
         Play.StartStage("Jungle 1");
         Assert.False(Shown("Alarm"));
         Assert.False(Shown("Distance"));

@@ -76,13 +76,12 @@ public class StageTests
         }
         else
         {
-            Play.StartStage("Jungle 2");
-            // The boss has no charge clip here: moving it onto the character stands in for it.
-            GameplayReceiver.instance.boss2D.transform.position = GameplayReceiver.instance.character2D.transform.position;
-            Play.Frames(0.2f);
+            // Standing still: the boss walks up and catches the character after half a minute.
+            Play.StartStage("Jungle 1");
+            Assert.False(Play.Until(() => Play.InState("Main.Lost"), 25f));
         }
 
-        Assert.True(Play.Until(() => Play.InState("Main.Lost"), 5f));
+        Assert.True(Play.Until(() => Play.InState("Main.Lost"), 20f));
         Assert.Equal(reason, Analytics.sent.Last(e => e.Key == "level_finish").Value["Reason"]);
         Assert.StartsWith("Lose", GameplayReceiver.instance.GetComponent<AudioSource>().clip.name);
         Assert.Equal(2, PlayerSaveData.instance.finishedLevels.Count);
@@ -127,15 +126,19 @@ public class StageTests
         for (int i = 0; i < 3; i++) Play.ThrowAndWait(Play.ThrowAtBoss);
         Deco2DBird bird = GameplayReceiver.instance.bird;
         Assert.True(Play.Until(() => bird.gameObject.activeSelf, 6f));
-        // The bird has no flight clip here: it is put into the cookie's path.
-        Play.ThrowShort();
-        Projectile2D cookie = UnityEngine.Object.FindObjectsOfType<Projectile2D>().Single(p => p.transform.position.y > -3);
-        bird.transform.position = cookie.transform.position + (Vector3)cookie.GetComponent<Rigidbody2D>().velocity * Play.FrameTime;
+        // A steep throw reaches the bird's height at x -2.6 about half a second after the finger
+        // goes down: let go when the bird is that far off.
+        float ahead = bird.GetComponent<BirdClipFlight>().speed * 0.53f;
+        Assert.True(Play.Until(() => bird.transform.right.x * (bird.transform.position.x + 2.6f) >= -ahead, 6f));
+        Play.Throw(-36, -144);
         Play.Frames(1.5f);
 
         Assert.Equal(1f, PlayerSaveData.instance.currency);
         Assert.True(Play.Find(Hud + "Seed").gameObject.activeSelf);
         Assert.Equal("x3", Play.Text(Hud + "Combo/Text"));
+        // It flies on and turns itself off at the far edge.
+        Assert.True(Play.Until(() => !bird.gameObject.activeSelf, 8f));
+        Assert.True(bird.transform.right.x * (bird.transform.position.x - Camera.main.transform.position.x) > 8f);
     }
 
     [Theory]
