@@ -35,11 +35,11 @@ public static class Play
     /// Starts the game on a new phone whose cloud save already holds the text, as an earlier
     /// session elsewhere would have left it.
     /// </summary>
-    public static void BootWithSave(string text, Action<int> onFrame = null)
+    public static void BootWithSave(string text)
     {
         Engine.Reset();
         PlayGamesSavedGameClient.WriteSaved(SaveFile, Encoding.ASCII.GetBytes(text), TimeSpan.Zero);
-        Boot(true, onFrame);
+        Boot(true);
     }
 
     /// <summary>

@@ -418,6 +418,13 @@ public class PlayerSaveData : MonoBehaviour
                 _cookieCharge = value;
             }
 
+            if (id == "rateStartups")
+            {
+                int value;
+                if (int.TryParse(result[1], out value))
+                    rateStartups = value;
+            }
+
             if (id == "lastPlayedLevel")
             {
                 lastPlayedLevel = result[1];
@@ -513,8 +520,7 @@ public class PlayerSaveData : MonoBehaviour
             if (isRateEnabled)
             {
                 // The rate dialog appears on every third startup that loads successfully, and then
-                // the counter restarts at 3. The counter is not in the save file, so it restarts
-                // from its serialized value each launch.
+                // the counter restarts at 3.
                 rateStartups--;
 
                 if (rateStartups == 0)
@@ -550,6 +556,7 @@ public class PlayerSaveData : MonoBehaviour
         writer.Write(";");
 
         writer.Write(string.Format("cookieCharge,{0};", _cookieCharge));
+        writer.Write(string.Format("rateStartups,{0};", rateStartups));
         writer.Write(string.Format("lastPlayedLevel,{0};", lastPlayedLevel));
         // Floats use the current culture here. A comma decimal would split the field, and
         // int.TryParse also rejects fractions, so the currency then loads as 0.

@@ -17,13 +17,13 @@ public class SaveTests
     {
         string progress = "finishedLevels,name,Jungle 1,bestTime,12.5,totalShots,5,lessFailedHits,1,lessDistanceWalked,2,maxCombo,3," +
                           "name,Jungle 10,bestTime,40,totalShots,9,lessFailedHits,0,lessDistanceWalked,0,maxCombo,2;" +
-                          "cookieCharge,2;lastPlayedLevel,Jungle 1;softCurrency,250;currentSelectedSkin,Gold;,isFirstTimeCookie,False;boughtItemIds,Gold;";
-        Play.BootWithSave("version,1.0.0;" + progress);
+                          "cookieCharge,2;";
+        string rest = "lastPlayedLevel,Jungle 1;softCurrency,250;currentSelectedSkin,Gold;,isFirstTimeCookie,False;boughtItemIds,Gold;";
+        Play.BootWithSave("version,1.0.0;" + progress + "rateStartups,2;" + rest);
 
         Assert.Equal("250", Play.Text("Main.Title/Seeds"));
         // Jungle 10 is finished, so the rate prompt counts down on load and the save is rewritten.
-        Assert.Equal(2, PlayerSaveData.instance.rateStartups);
-        Assert.Equal("version,1.0.3;" + progress, Play.SavedText());
+        Assert.Equal("version,1.0.3;" + progress + "rateStartups,1;" + rest, Play.SavedText());
         Assert.False(Play.Find("Main.Title/Load Lock").gameObject.activeSelf);
     }
 
@@ -49,7 +49,7 @@ public class SaveTests
     }
 
     [Theory]
-    [InlineData("softCurrency,lots;cookieCharge,x;isFirstTimeCookie,maybe;", "0", true, 0)]
+    [InlineData("softCurrency,lots;cookieCharge,x;rateStartups,x;isFirstTimeCookie,maybe;", "0", true, 0)]
     [InlineData(";;lastPlayedLevel;softCurrency,40;;,isFirstTimeCookie,False;boughtItemIds;", "40", false, 0)]
     [InlineData("version;finishedLevels,name,Jungle 2,stars,3;softCurrency,7;isFirstTimeCookie,False", "7", false, 1)]
     public void LoadData_MalformedRowsFallBackToDefaults(string saved, string seeds, bool firstCookie, int finished)
@@ -59,6 +59,7 @@ public class SaveTests
         Assert.Equal(seeds, Play.Text("Main.Title/Seeds"));
         Assert.Equal(firstCookie, PlayerSaveData.instance.isFirstTimeCookie);
         Assert.Equal(finished, PlayerSaveData.instance.finishedLevels.Count);
+        Assert.Equal(3, PlayerSaveData.instance.rateStartups);
         Assert.False(Play.Find("Main.Title/Load Lock").gameObject.activeSelf);
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using Assets.SimpleAndroidNotifications;
 using GooglePlayGames;
 using UnityEngine;
@@ -11,17 +10,13 @@ public class ServicesTests
 {
     const string MarketPage = "market://details?id=com.example.cookiegame";
 
-    // Launches on a phone whose cloud save holds the given text, with the rate countdown at
-    // startups before the save loads.
-    static void BootWithRateCountdown(string save, int startups)
+    const string Jungle10Finished = "finishedLevels,name,Jungle 10,lessFailedHits,1;";
+
+    // Launches the same phone again; true when the rate prompt opens.
+    static bool RelaunchShowsRate()
     {
-        bool set = false;
-        Play.BootWithSave(save, frame => {
-            PlayerSaveData data = UnityEngine.Object.FindObjectsOfType<PlayerSaveData>().FirstOrDefault();
-            if (set || data == null) return;
-            data.rateStartups = startups;
-            set = true;
-        });
+        Play.Boot(keepSaves: true);
+        return Play.Until(() => Play.InState("Main.Rate"), 2f);
     }
 
     [Fact]
@@ -71,37 +66,36 @@ public class ServicesTests
     }
 
     [Fact]
-    public void Rate_PromptAtTheEndOfTheCountdownOpensTheStorePage()
+    public void Rate_PromptShowsOnTheThirdLaunchAfterTheLastJungleStage()
     {
-        BootWithRateCountdown("finishedLevels,name,Jungle 10,lessFailedHits,2;", 1);
-        Assert.True(Play.Until(() => Play.InState("Main.Rate"), 2f));
-
-        Play.Click("Main.Rate/Rate");
-        Assert.True(Play.Until(() => Play.InState("Main.Title"), 2f));
-        Assert.Equal(new[] { MarketPage }, Application.openedURLs);
-        Assert.False(PlayerSaveData.instance.isRateEnabled);
+        Play.BootWithSave(Jungle10Finished);
+        Assert.False(Play.Until(() => Play.InState("Main.Rate"), 2f));
+        Assert.False(RelaunchShowsRate());
+        Assert.True(RelaunchShowsRate());
     }
 
     [Theory]
-    [InlineData("Later", 3)]
-    [InlineData("Never", -1)]
-    public void Rate_LaterRestartsTheCountdownNeverStopsIt(string button, int startups)
+    [InlineData("Rate", new[] { MarketPage }, false)]
+    [InlineData("Later", new string[0], true)]
+    [InlineData("Never", new string[0], false)]
+    public void Rate_OnlyLaterAsksAgainThreeLaunchesOn(string button, string[] opened, bool asksAgain)
     {
-        BootWithRateCountdown("finishedLevels,name,Jungle 10,lessFailedHits,2;", 1);
+        Play.BootWithSave(Jungle10Finished + "rateStartups,1;");
         Assert.True(Play.Until(() => Play.InState("Main.Rate"), 2f));
         Play.Click("Main.Rate/" + button);
         Assert.True(Play.Until(() => Play.InState("Main.Title"), 2f));
-        Assert.Empty(Application.openedURLs);
-        Assert.Equal(startups, PlayerSaveData.instance.rateStartups);
+        Assert.Equal(opened, Application.openedURLs);
+
+        Assert.False(RelaunchShowsRate());
+        Assert.False(RelaunchShowsRate());
+        Assert.Equal(asksAgain, RelaunchShowsRate());
     }
 
     [Fact]
     public void Rate_NoCountdownBeforeTheLastJungleStage()
     {
-        BootWithRateCountdown("finishedLevels,name,Jungle 1,lessFailedHits,2;", 1);
-        Play.Frames(1f);
-        Assert.True(Play.InState("Main.Title"));
-        Assert.Equal(1, PlayerSaveData.instance.rateStartups);
+        Play.BootWithSave("finishedLevels,name,Jungle 1,lessFailedHits,2;rateStartups,1;");
+        Assert.False(Play.Until(() => Play.InState("Main.Rate"), 2f));
     }
 
     [Fact]
