@@ -565,6 +565,8 @@ public static class Scenes
         // Prefabs are kept under an inactive holder, so they neither run nor collide.
         Transform prefabs = Inactive(Make("Prefabs", root)).transform;
         ParticleSystem hitBoss = Particles("Hit Boss", prefabs);
+        ParticleSystem.MainModule hitBurst = hitBoss.main;
+        hitBurst.duration = 0.5f;
         Projectile2D cookie = Cookie("Cookie", prefabs, hitBoss);
         receiver.cookieBulletType = Cookie("Cookie Booster", prefabs, hitBoss);
         receiver.cookieBulletType.appliesParallisis = true;
@@ -599,8 +601,8 @@ public static class Scenes
         boss.sfxEat = Sound("Eat", bossGo.transform, 0.5f);
         boss.sfxMissed = Sound("Missed", bossGo.transform, 0.5f);
         boss.sfxStomach = Sound("Stomach", bossGo.transform, 0.5f);
-        // The camera follows the character but keeps the boss in view.
-        character.AddComponent<FollowCamera2D>().limiterRight = bossGo.transform;
+        // The camera follows the character; nothing past the stage's right end shows.
+        character.AddComponent<FollowCamera2D>().limiterRight = At(Make("Limiter Right", root), 10, 0).transform;
 
         // The enemy waits by the camera and is left out of the game (Enemy2D turns it off).
         GameObject enemy = At(Make("Enemy", root, typeof(Rigidbody2D), typeof(AttachToCamera), typeof(Enemy2D)), -20, -2);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 public class Boss2D : MonoBehaviour
 {
@@ -456,6 +457,15 @@ public class Boss2D : MonoBehaviour
 		SendMessageUpwards ("OnShakeCamera");
 	}
 
+	/// <summary>
+	/// Hands the hit effect back to the spawner once it has played, so the next hit reuses it.
+	/// </summary>
+	IEnumerator RecicleAfter (GameObject effect, float seconds)
+	{
+		yield return new WaitForSeconds (seconds);
+		ProjectileSpawner.Instance.Recicle (effect);
+	}
+
 	void OnProjectileHit (Projectile2D.Hit hit)
 	{
 		// While eating, hits are ignored unless the base layer is in the sleep state, which lets a
@@ -475,7 +485,7 @@ public class Boss2D : MonoBehaviour
 				projectileTransform.rotation = hit.projectile2D.transform.rotation;
 				ParticleSystem projectilePS = projectile.GetComponent<ParticleSystem> ();
 				projectilePS.Play ();
-				GameObject.Destroy (projectilePS, projectilePS.main.duration);
+				StartCoroutine (RecicleAfter (projectile, projectilePS.main.duration));
 			} else if (hit.collision2D.collider.gameObject.tag == "EnemyDisabled") {
 				Shake ();
 			}

@@ -20,7 +20,7 @@ public class Deco2DBird : MonoBehaviour
 
     private IEnumerator BirdWaitAndShowUp ()
     {
-        yield return new WaitForSeconds (UnityEngine.Random.Range (0f, 5f));
+        yield return new WaitForSeconds (m_waitSeconds);
         this.gameObject.SetActive (true);
     }
 

@@ -25,7 +25,7 @@ public class FollowCamera2D : MonoBehaviour
         Vector3 vpos = _camera.WorldToViewportPoint( limiterRight.position );
         // Once the right limiter comes into view, the camera is pulled back so the limiter sits on
         // the screen's right edge and nothing beyond it shows.
-        if ( vpos.x >= 1.0f )
+        if ( vpos.x < 1.0f )
         {
             vpos.x = 1.0f;
             Vector3 pos = _camera.ViewportToWorldPoint( vpos );

@@ -35,9 +35,9 @@ public class GameplayReceiver : MonoBehaviour
         if(hiena==null){ return; }
         
         // timeSinceLastHit is seconds since the last good hit, and m_timeSinceLastFailedHit is the
-        // Time.time of the previous miss. If the first is smaller, the run continues; otherwise
-        // this miss starts a new run at 1.
-        if (timeSinceLastHit < m_timeSinceLastFailedHit) { m_consecutiveFailedHits++; }
+        // Time.time of the previous miss. If no good hit came since that miss, the run continues;
+        // otherwise this miss starts a new run at 1.
+        if (timeSinceLastHit > Time.time - m_timeSinceLastFailedHit) { m_consecutiveFailedHits++; }
         else { m_consecutiveFailedHits = 1; }
         m_timeSinceLastFailedHit = Time.time;
 
@@ -306,7 +306,7 @@ public class GameplayReceiver : MonoBehaviour
     {
         var analyticsResult = new Dictionary<string, object>() {
             { "scene", isJungle ? "jungle" : isSavana ? "savana" : isMountain ? "mountain" : isValley ? "valley" : "unknown" },
-            { "animal", isJungle ? "gorilla" : isSavana ? "savana" : isMountain ? "mountain" : isValley ? "valley" : "unknown" },
+            { "animal", isJungle ? "gorilla" : isSavana ? "lion" : isMountain ? "mammuth" : isValley ? "bear" : "unknown" },
             { "status", win ? "win" : "lose" },
         };
         Analytics.CustomEvent("game_result", analyticsResult);
@@ -792,7 +792,7 @@ public class GameplayReceiver : MonoBehaviour
                 data.finishedLevels.Add(stats);
             }
 
-            // These fields are written from this run, not compared with earlier entries.
+            // Each setter keeps the better of this run and the earlier entries.
             stats.bestTime = timeSinceStart;
             stats.lessFailedHits = shotsFailed;
             stats.lessDistanceWalked = Mathf.FloorToInt((character2D.transform.position - characterStart).magnitude);

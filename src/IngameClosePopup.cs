@@ -76,7 +76,7 @@ public class IngameClosePopup : MonoBehaviour {
         // Plays the vignettes currently loaded in the controller before leaving the popup.
         if (VignetteController.instance.vignettes != null && VignetteController.instance.vignettes.Length > 0) {
             VignetteController.instance.onEndCallback = () => {
-                LevelSelectionLoader.instance.UnloadToNextStage();
+                LevelSelectionLoader.instance.Unload();
             };
             VignetteController.instance.gameObject.SetActive(true);
         } else {

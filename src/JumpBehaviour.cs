@@ -36,8 +36,9 @@ public class JumpBehaviour : StateMachineBehaviour
 		// units per second.
 		v.x = (Vector2.right * (GetFloatParameter (animator, P_Orientation) * GetFloatParameter (animator, P_Speed) * 0.01f)).x;
 		// Takeoff speed from v = sqrt(2 * g * h), so the jump peaks at JumpHeight units; with g
-		// 9.81 and height 5 this is about 9.9. A negative JumpHeight gives NaN.
-		v.y = Mathf.Sqrt (2 * -Physics2D.gravity.y * _rigidbody2D.gravityScale * GetFloatParameter (animator, P_JumpHeight));
+		// 9.81 and height 5 this is about 9.9. A negative JumpHeight sends the body down as fast.
+		float jumpHeight = GetFloatParameter (animator, P_JumpHeight);
+		v.y = Mathf.Sign (jumpHeight) * Mathf.Sqrt (2 * -Physics2D.gravity.y * _rigidbody2D.gravityScale * Mathf.Abs (jumpHeight));
 
 		_rigidbody2D.velocity = v;
 	}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -101,6 +102,7 @@ public class PathGraph : MonoBehaviour, ISerializationCallbackReceiver {
         // branches may still pass through the same node.
         if (!visited.Contains(current)) {
             visited.Add(current);
+            int firstPath = result.Count;
             if (current == goal) {
                 List<Node> newPath = new List<Node>();
                 newPath.Add(goal);
@@ -111,11 +113,10 @@ public class PathGraph : MonoBehaviour, ISerializationCallbackReceiver {
                     // prepends itself.
                     PathTo(goal, conn.target, new List<Node>(visited), result);
                 }
-                // Prepends current to every result path whose head is one of its targets,
-                // including paths found through other branches, so shared heads can receive extra
-                // nodes.
+                // Prepends current to the paths found from here whose head is one of its targets;
+                // paths found through other branches are left alone.
                 foreach (var conn in current.connections) {
-                    foreach (var path in result) {
+                    foreach (var path in result.Skip(firstPath)) {
                         if (path[0] == conn.target) path.Insert(0, current);
                     }
                 }

@@ -34,6 +34,7 @@ public class ProjectileSpawner : MonoBehaviour
             KeyValuePair<int, GameObject> pair = m_projectiles[i];
             if (pair.Key == instanceKey && !pair.Value.activeInHierarchy)
             {
+                pair.Value.SetActive(true);
                 return pair.Value;
             }
         }

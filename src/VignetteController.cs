@@ -83,8 +83,8 @@ public class VignetteController : MonoBehaviour {
     }
 
     bool isPlaying {
-        // The state counts as finished once normalizedTime reaches its length value.
-        get { return stateInfo.length > stateInfo.normalizedTime; }
+        // The state counts as finished once normalizedTime reaches 1, one play-through.
+        get { return stateInfo.normalizedTime < 1; }
     }
     
     void Update () {
@@ -101,6 +101,8 @@ public class VignetteController : MonoBehaviour {
     }
 
     void NextVignette() {
+        // Past the last picture the exit animation is already playing.
+        if (currentVignette >= vignettes.Length) return;
         // Before moving forward, the outgoing picture is copied into slot 1 so the transition
         // animation starts from it.
         if (currentVignette > 0) {
@@ -134,8 +136,8 @@ public class VignetteController : MonoBehaviour {
             text2.localizedItem = vignettes[currentVignette].localizedItem;
             tip2.gameObject.SetActive(text2.localizedItem != null);
         }
-        // At index 0 this goes to -1 and nothing else changes.
-        currentVignette--;
+        // At index 0 this goes to -1 and nothing else changes; it goes no lower.
+        currentVignette = Mathf.Max(currentVignette - 1, -1);
         if (currentVignette >= 0) {
             image1.sprite = vignettes[currentVignette].image;
             text1.localizedItem = vignettes[currentVignette].localizedItem;

@@ -40,6 +40,22 @@ public class MapTests
     }
 
     [Fact]
+    public void WorldMap_PathsToAStageKeepTheDirectLinkBesideTheLongWay()
+    {
+        Play.Boot();
+        PathGraph graph = Play.Find("Main.Map/Path Graph").GetComponent<PathGraph>();
+        List<PathGraph.Node> n = graph.nodes;
+        n[2].connections.Insert(0, new PathGraph.Connection { target = n[0] });
+
+        List<List<PathGraph.Node>> paths = new List<List<PathGraph.Node>>();
+        graph.PathTo(n[0], n[2], new List<PathGraph.Node>(), paths);
+
+        Assert.Equal(2, paths.Count);
+        Assert.Contains(paths, p => p.SequenceEqual(new[] { n[2], n[1], n[0] }));
+        Assert.Contains(paths, p => p.SequenceEqual(new[] { n[2], n[0] }));
+    }
+
+    [Fact]
     public void StoryPictures_NextPreviousAndTheEndCallback()
     {
         Play.Boot();
@@ -63,9 +79,11 @@ public class MapTests
         Play.Click("Story.Vignettes/Next");
         Play.Frames(0.5f);
         Play.Click("Story.Vignettes/Next");
-        // The exit animation plays out before the pictures hide and the stage starts loading.
+        // The exit animation (half a second) plays out before the pictures hide and the stage
+        // starts loading.
+        Play.Frames(0.35f);
         Assert.True(story.gameObject.activeSelf);
-        Assert.True(Play.Until(() => !story.gameObject.activeSelf, 1f));
+        Assert.True(Play.Until(() => !story.gameObject.activeSelf, 0.5f));
         Assert.True(Play.Until(() => Play.InState("Main.Loading"), 0.5f));
     }
 

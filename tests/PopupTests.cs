@@ -57,14 +57,21 @@ public class PopupTests
     }
 
     [Theory]
-    [InlineData("Map", "Main.Map")]
-    [InlineData("Main Menu", "Main.Title")]
-    public void EndPopup_LeavesTheStageFor(string button, string state)
+    [InlineData("Map", "Main.Map", false)]
+    [InlineData("Main Menu", "Main.Title", true)]
+    public void EndPopup_LeavesTheStageFor(string button, string state, bool closingPicture)
     {
         Play.Boot();
+        PathGraphNodeInfo stage = Play.Find("Main.Map/Path Graph/Jungle 1").GetComponent<PathGraphNodeInfo>();
+        if (closingPicture) stage.vignettesEnd = stage.vignettesStart.Take(1).ToArray();
         Play.StartStage("Jungle 1");
         Assert.True(Play.WinStage());
         Play.Click("Main.Win/" + button);
+        if (closingPicture)
+        {
+            Play.Frames(0.5f);
+            Play.Click("Story.Vignettes/Next");
+        }
         Assert.True(Play.Until(() => Play.InState(state), 6f));
         Assert.Empty(Object.FindObjectsOfType<GameplayReceiver>());
         if (state == "Main.Map")

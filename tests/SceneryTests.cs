@@ -39,10 +39,13 @@ public class SceneryTests
         Assert.Equal(y, cam.position.y);
 
         Transform stage = GameplayReceiver.instance.transform;
+        Transform character = GameplayReceiver.instance.character2D.transform;
+        float behind = cam.position.x - character.position.x;
         Play.Walk(3f);
-        // The camera follows the character left until the boss sits on the right edge.
+        // The camera follows the character left; the stage's right end stays out of view.
         Assert.True(cam.position.x < -1f);
-        Assert.Equal(1f, Camera.main.WorldToViewportPoint(GameplayReceiver.instance.boss2D.transform.position).x, 2);
+        Assert.Equal(behind, cam.position.x - character.position.x, 2);
+        Assert.True(Camera.main.WorldToViewportPoint(stage.Find("Limiter Right").position).x > 1f);
         Assert.Equal(0f, stage.Find("Parallax/Layer 0").position.x, 2);
         Assert.Equal(cam.position.x / 2, stage.Find("Parallax/Layer 1").position.x, 2);
         Assert.Equal(cam.position.x, stage.Find("Parallax/Layer 2").position.x, 2);

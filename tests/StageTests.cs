@@ -23,12 +23,15 @@ public class StageTests
         Assert.Equal("0/100", Play.Text(Hud + "LifeBar/Text"));
 
         string[] lives = new string[4];
+        bool[] oneHitEffect = new bool[4];
         for (int i = 0; i < 4; i++)
         {
-            Play.ThrowAndWait(Play.ThrowAtBoss);
+            // Each hit plays the hit effect; the one spent by the last hit is played again.
+            Play.ThrowAndWait(() => { Play.ThrowAtBoss(); oneHitEffect[i] = Play.Until(() => HitEffects().Length == 1 && HitEffects()[0].GetComponent<ParticleSystem>() != null, 1.5f); });
             lives[i] = Play.Text(Hud + "LifeBar/Text");
         }
         Assert.Equal(new[] { "10/100", "30/100", "60/100", "100/100" }, lives);
+        Assert.Equal(new[] { true, true, true, true }, oneHitEffect);
         Assert.True(Play.Until(() => Play.InState("Main.Win"), 6f));
         Play.Frames(8f);
 
@@ -39,6 +42,11 @@ public class StageTests
         Assert.Equal(0, stats.lessFailedHits);
         Assert.True(Node("Jungle 2").gameObject.activeSelf);
         Assert.False(Node("Jungle 3").gameObject.activeSelf);
+    }
+
+    static Transform[] HitEffects()
+    {
+        return Object.FindObjectsOfType<Transform>().Where(t => t.name == "Hit Boss(Clone)").ToArray();
     }
 
     [Fact]
@@ -111,7 +119,7 @@ public class StageTests
     }
 
     [Fact]
-    public void BirdAndHyena_TheHyenaLaughsAfterThreeMissesAndTheBirdAtComboThreeGivesASeed()
+    public void Hyena_LaughsAtTheThirdMissInARowAndAgainOnceAHitBreaksTheRow()
     {
         Play.Boot();
         Play.StartStage("Jungle 1");
@@ -123,9 +131,23 @@ public class StageTests
         Assert.True(hyena.gameObject.activeSelf);
         Assert.True(hyena.m_showPoints[0].Find("Hyena Pop").gameObject.activeSelf);
 
+        Play.ThrowAndWait(Play.ThrowAtBoss);
+        Play.ThrowAndWait(Play.ThrowShort);
+        Play.ThrowAndWait(Play.ThrowShort);
+        Assert.False(hyena.m_sfxShow.isPlaying);
+        Play.ThrowShort();
+        Assert.True(Play.Until(() => hyena.m_sfxShow.isPlaying, 1.5f));
+    }
+
+    [Fact]
+    public void Bird_AtComboThreeItShowsUpAndGivesASeedWhenHit()
+    {
+        Play.Boot();
+        Play.StartStage("Jungle 1");
         for (int i = 0; i < 3; i++) Play.ThrowAndWait(Play.ThrowAtBoss);
         Deco2DBird bird = GameplayReceiver.instance.bird;
-        Assert.True(Play.Until(() => bird.gameObject.activeSelf, 6f));
+        // It rolls a wait of 1 to 20 seconds before it shows up.
+        Assert.True(Play.Until(() => bird.gameObject.activeSelf, 20f));
         // A steep throw reaches the bird's height at x -2.6 about half a second after the finger
         // goes down: let go when the bird is that far off.
         float ahead = bird.GetComponent<BirdClipFlight>().speed * 0.53f;
@@ -139,6 +161,20 @@ public class StageTests
         // It flies on and turns itself off at the far edge.
         Assert.True(Play.Until(() => !bird.gameObject.activeSelf, 8f));
         Assert.True(bird.transform.right.x * (bird.transform.position.x - Camera.main.transform.position.x) > 8f);
+    }
+
+    [Fact]
+    public void Boss_AJumpHeightOfMinusOneSendsItDown()
+    {
+        Play.Boot();
+        Play.StartStage("Jungle 1");
+        Rigidbody2D body = GameplayReceiver.instance.boss2D.GetComponent<Rigidbody2D>();
+        Animator animator = body.GetComponent<Animator>();
+        body.gravityScale = 1;
+        animator.SetFloat("JumpHeight", -1);
+        animator.Play("Idle", 0, 0);
+        Play.Frames(Play.FrameTime);
+        Assert.True(body.velocity.y < -4f);
     }
 
     [Theory]
