@@ -52,10 +52,10 @@ public class NotificationHandler : MonoBehaviour
             return;
         }
 
-        if (!paused)
+        if (paused)
         {
-            // Each resume schedules one reminder 48 hours out, with a random Id in [0,
-            // Int32.MaxValue).
+            // Each pause schedules one reminder 48 hours out, with a random Id in [0,
+            // Int32.MaxValue); coming back cancels it through OnApplicationFocus.
             TimeSpan delay = TimeSpan.FromHours((double)48);
             var notificationParams = new NotificationParams
             {

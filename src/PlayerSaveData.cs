@@ -40,6 +40,8 @@ public class PlayerSaveData : MonoBehaviour
 
     bool usedCheats;
 
+    float realtimeAtLastSave;
+
     /// <summary>
     /// Best results for one level. Every setter keeps the better of the stored and new value, so
     /// assigning a worse result never lowers a record.
@@ -116,9 +118,8 @@ public class PlayerSaveData : MonoBehaviour
         var mountain_finished = finishedLevels.Where(x => mountain_levels.FirstOrDefault(y => y.name == x.name) != null).ToArray();
         var valley_finished = finishedLevels.Where(x => valley_levels.FirstOrDefault(y => y.name == x.name) != null).ToArray();
 
-        // First throws if a finished level has no node in the scene, so a saved level name that no
-        // longer exists breaks this method.
-        var stars = finishedLevels.Where(x => x.lessFailedHits == 0).Select(x => all_levels.First(y => y.name == x.name)).ToArray();
+        // A saved level name that no longer has a node in the scene is skipped.
+        var stars = finishedLevels.Where(x => x.lessFailedHits == 0).Select(x => all_levels.FirstOrDefault(y => y.name == x.name)).Where(x => x != null).ToArray();
 
         var progress_all = (float)stars.Length / all_levels.Length;
 
@@ -580,10 +581,10 @@ public class PlayerSaveData : MonoBehaviour
 
         var savedGame = platform.SavedGame;
 
-        // Adds this session's realtime to the stored played time, and that total decides which
-        // copy wins a conflict. Every save in one session adds the whole time since startup again.
+        // Adds the realtime since the last save of this session to the stored played time, and
+        // that total decides which copy wins a conflict.
         var sgmBuilder = new SavedGameMetadataUpdate.Builder()
-            .WithUpdatedPlayedTime(save.TotalTimePlayed.Add(new TimeSpan(0, 0, (int)Time.realtimeSinceStartup)))
+            .WithUpdatedPlayedTime(save.TotalTimePlayed.Add(TimeSpan.FromSeconds(Time.realtimeSinceStartup - realtimeAtLastSave)))
             .WithUpdatedDescription("Saved " + DateTime.Today + " at " + DateTime.Now);
 
         var sgm = sgmBuilder.Build();
@@ -598,6 +599,7 @@ public class PlayerSaveData : MonoBehaviour
         memoryStream.Seek(0, SeekOrigin.Begin);
 
         savedGame.CommitUpdate(save, sgm, memoryStream.ToArray(), (status, metadata) => { });
+        realtimeAtLastSave = Time.realtimeSinceStartup;
     }
 
     void OnOpenSavedGame(SavedGameRequestStatus status, ISavedGameMetadata metadata)

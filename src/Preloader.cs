@@ -99,10 +99,11 @@ public class Preloader : MonoBehaviour
 
                 });
         }
-        else
+        else if (numRetry > 0)
         {
-            // A failed sign-in retries immediately with no limit. numRetry is not used, so the
-            // preloader can loop here and never activate the scene.
+            // A failed sign-in retries at once, up to numRetry times; the scene stays held until
+            // a sign-in succeeds.
+            numRetry--;
             Social.localUser.Authenticate(OnLoggedIn);
         }
     }

@@ -221,7 +221,7 @@ public class ShopButton2D : MonoBehaviour
                 for (int i = 0; i < allButtons.Length; i++)
                 {
                     allButtons[i].price.gameObject.SetActive(true);
-                    allButtons[i].panel.image.sprite = panelDefaultSprite;
+                    allButtons[i].panel.image.sprite = allButtons[i].panelDefaultSprite;
                 }
             }
             panel.image.sprite = panel.spriteState.pressedSprite;

@@ -143,6 +143,8 @@ public class ShowAds : MonoBehaviour
     private void OnEnable()
     {
         IsVideoCompleted = false;
+        _actionPerformed_ = false;
+        _requestAction_ = false;
 
         // Game audio is muted while an ad may show; the dismissal handlers restore it to 1.
         AudioListener.volume = 0.0f;
@@ -157,16 +159,14 @@ public class ShowAds : MonoBehaviour
         }
         else
         {
-            // With nothing requested or cached, both close paths run so the flow still advances.
-            // Audio stays muted here.
+            // With nothing requested or cached, the close paths run so the flow still advances:
+            // a requested video that cannot show raises the action that Update runs. No ad shows,
+            // so the audio comes back at once.
+            AudioListener.volume = 1.0f;
             OnClosed(CBLocation.Default);
-            OnVideoClosed(CBLocation.Default);
+            if (RequestVideo)
+                OnVideoClosed(CBLocation.Default);
         }
-        
-        // These resets run after the calls above, so the action raised by OnVideoClosed in the
-        // else branch is cleared before Update sees it.
-        _actionPerformed_ = false;
-        _requestAction_ = false;
 
         RequestAdd = false;
         RequestVideo = false;
@@ -174,6 +174,11 @@ public class ShowAds : MonoBehaviour
 
     private void OnDisable()
     {
+    }
+
+    private void OnDestroy()
+    {
+        RemoveHandlers();
     }
     
     bool _actionPerformed_;

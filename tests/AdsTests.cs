@@ -50,5 +50,35 @@ public class AdsTests
         Assert.True(Play.Until(() => Play.InState("Main.Map"), 6f));
         Assert.Equal(0, shown);
         Assert.Empty(Object.FindObjectsOfType<GameplayReceiver>());
+        Assert.Equal(1f, AudioListener.volume);
+    }
+
+    [Fact]
+    public void Ads_AVideoThatCannotShowLeavesTheStage()
+    {
+        Play.Boot(false, frame => Chartboost.noFill = true);
+        Assert.True(Play.LoseStage("Jungle 1"));
+        // The tap that asks for a video comes just as the network has none to show.
+        Play.Find("Main.Lost").GetComponent<IngameClosePopup>().Continue_Video();
+
+        Assert.True(Play.Until(() => Play.InState("Main.Title"), 6f));
+        Assert.Empty(Object.FindObjectsOfType<GameplayReceiver>());
+        Play.StartStage("Jungle 1");
+        Assert.Single(Object.FindObjectsOfType<GameplayReceiver>());
+    }
+
+    [Fact]
+    public void Ads_TheAdsScreenStopsAnsweringTheAdNetworkOnceDestroyed()
+    {
+        Play.Boot();
+        Assert.True(Play.LoseStage("Jungle 1"));
+        Play.Click("Main.Lost/Map");
+        Assert.True(Play.Until(() => Play.InState("Main.Map"), 6f));
+
+        Object.Destroy(Play.Find("Main.Ads").gameObject);
+        Play.Frames(Play.FrameTime);
+        Chartboost.showInterstitial(ShowAdsInfo.kInterstitial);
+        // Only the ads screen asks the network again after an ad.
+        Assert.False(Chartboost.hasInterstitial(ShowAdsInfo.kInterstitial));
     }
 }

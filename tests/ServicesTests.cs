@@ -99,18 +99,19 @@ public class ServicesTests
     }
 
     [Fact]
-    public void Reminders_ScheduledOnResumeAndCancelledOnFocus()
+    public void Reminders_ScheduledWhileAwayAndCancelledOnReturn()
     {
         Play.Boot();
+        // Leaving the game: focus goes, then the game pauses.
+        Engine.ApplicationFocus(false);
         Engine.ApplicationPause(true);
-        Assert.Empty(NotificationManager.Scheduled);
-        Engine.ApplicationPause(false);
-
         var reminder = (NotificationParams)Assert.Single(NotificationManager.Scheduled);
         Assert.Equal("The boss is hungry!", reminder.Title);
         Assert.Equal("Come back and feed it some cookies.", reminder.Message);
         Assert.Equal(TimeSpan.FromHours(48), reminder.Delay);
 
+        Engine.ApplicationPause(false);
+        Assert.Single(NotificationManager.Scheduled);
         Engine.ApplicationFocus(true);
         Assert.Empty(NotificationManager.Scheduled);
     }
@@ -122,7 +123,7 @@ public class ServicesTests
     {
         Play.Boot();
         SystemInfo.operatingSystem = os;
-        Engine.ApplicationPause(false);
+        Engine.ApplicationPause(true);
         Assert.Equal(scheduled, NotificationManager.Scheduled.Count);
     }
 }
