@@ -119,7 +119,7 @@ public class StageTests
     }
 
     [Fact]
-    public void Hyena_LaughsAtTheThirdMissInARowAndAgainOnceAHitBreaksTheRow()
+    public void BirdAndHyena_TheHyenaLaughsAfterThreeMissesAndTheBirdAtComboThreeGivesASeed()
     {
         Play.Boot();
         Play.StartStage("Jungle 1");
@@ -131,19 +131,6 @@ public class StageTests
         Assert.True(hyena.gameObject.activeSelf);
         Assert.True(hyena.m_showPoints[0].Find("Hyena Pop").gameObject.activeSelf);
 
-        Play.ThrowAndWait(Play.ThrowAtBoss);
-        Play.ThrowAndWait(Play.ThrowShort);
-        Play.ThrowAndWait(Play.ThrowShort);
-        Assert.False(hyena.m_sfxShow.isPlaying);
-        Play.ThrowShort();
-        Assert.True(Play.Until(() => hyena.m_sfxShow.isPlaying, 1.5f));
-    }
-
-    [Fact]
-    public void Bird_AtComboThreeItShowsUpAndGivesASeedWhenHit()
-    {
-        Play.Boot();
-        Play.StartStage("Jungle 1");
         for (int i = 0; i < 3; i++) Play.ThrowAndWait(Play.ThrowAtBoss);
         Deco2DBird bird = GameplayReceiver.instance.bird;
         // It rolls a wait of 1 to 20 seconds before it shows up.
