@@ -12,7 +12,7 @@ public class AudioSourceWrapper : MonoBehaviour
         float val, volume;
         source.outputAudioMixerGroup.audioMixer.GetFloat("SFX Volume", out val);
         // Converts the mixer's dB back to linear: -6 dB gives about 0.5.
-        volume = Mathf.Pow(10.0f, (float)val / 20.0f);
+        volume = Mathf.Pow(10.0f, val / 20.0f);
         AndroidNativeAudio.play(id, volume, volume, 1, 0, 1.0f);
     }
 

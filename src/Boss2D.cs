@@ -130,7 +130,7 @@ public class Boss2D : MonoBehaviour
 		if (clip != null) {
 			// sfxMissed serves as the template for a one-shot source, so this relies on it being
 			// assigned. The copy is parented to the boss and removed after the clip's length.
-			AudioSource newAudioSource = GameObject.Instantiate (sfxMissed, transform) as AudioSource;
+			AudioSource newAudioSource = GameObject.Instantiate (sfxMissed, transform);
 			newAudioSource.clip = clip;
 			newAudioSource.Play ();
 			GameObject.Destroy (newAudioSource.gameObject, clip.length);

@@ -474,7 +474,7 @@ public class GameplayReceiver : MonoBehaviour
         if (gameEnded) return;
 
         // update stats
-        timeSinceStart += Time.deltaTime;;
+        timeSinceStart += Time.deltaTime;
         boss2D.CurrentTime = timeSinceStart;
         timeSinceLastShot += Time.deltaTime;
         maxTimeSinceLastShot = Mathf.Max(timeSinceLastShot, maxTimeSinceLastShot);
@@ -516,7 +516,7 @@ public class GameplayReceiver : MonoBehaviour
         if (isAlarmActive)
         {
             // For example, 15 s into a 60 s alarm gives 0.25 elapsed and 45 s remaining.
-            float percent = (float)timeSinceStart / nodeInfo.timeToLoose;
+            float percent = timeSinceStart / nodeInfo.timeToLoose;
             float remaining = nodeInfo.timeToLoose - timeSinceStart;
 
             boss2D.CurrentTimePercent = percent;

@@ -82,7 +82,7 @@ public class IngameHUD : MonoBehaviour
 
             // Example: 30 of 120 life gives 0.25, a quarter-width bar coloured a quarter of the
             // way from empty to full.
-            float normalizedValue = (float)value / (float)lifeTotal;
+            float normalizedValue = (float)value / lifeTotal;
             lifeFill.color = Color.Lerp(lifeEmptyColor, lifeFullColor, normalizedValue);
             lifeFill.transform.localScale = new Vector3(normalizedValue, 1.0f, 1.0f);
         }

@@ -131,7 +131,7 @@ public class LocalizedText : Text
                 try
                 {
                     // A format failure shows the unformatted translation instead of throwing.
-                    newText = m_LocalizedItem.Format(this.formatArguments);
+                    newText = m_LocalizedItem.Format(arguments);
                 }
                 catch (Exception)
                 {

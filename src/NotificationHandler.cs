@@ -56,7 +56,7 @@ public class NotificationHandler : MonoBehaviour
         {
             // Each pause schedules one reminder 48 hours out, with a random Id in [0,
             // Int32.MaxValue); coming back cancels it through OnApplicationFocus.
-            TimeSpan delay = TimeSpan.FromHours((double)48);
+            TimeSpan delay = TimeSpan.FromHours(48);
             var notificationParams = new NotificationParams
             {
                 Id = UnityEngine.Random.Range(0, Int32.MaxValue),

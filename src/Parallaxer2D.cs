@@ -16,12 +16,12 @@ public class Parallaxer2D : MonoBehaviour {
 	private void Update() {
 		var diff = Camera.main.transform.position - _start;
 		// A single child gets coef 0, so it never moves.
-		float coef = _startChilds.Length > 1 ? 1/((float)_startChilds.Length - 1f) : 0f;
+		float coef = _startChilds.Length > 1 ? 1/(_startChilds.Length - 1f) : 0f;
 		for(int i=0; i<_startChilds.Length; i++){
 			Transform child = this.transform.GetChild (i);
 			// Child i follows the camera by i/(count-1); with three children, offsets are 0, 0.5
 			// and 1 times the camera movement.
-			child.position = _startChilds [i] + diff * (float)i * coef;
+			child.position = _startChilds [i] + diff * i * coef;
 		}
 	}
 }

@@ -154,7 +154,7 @@ public class PlayerSaveData : MonoBehaviour
         // selected skin.
         int clamp = Mathf.Min(_cookieCharge, skin.hits);
 
-        CookieBoosterFill.fillAmount = (float)clamp / (float)skin.hits;
+        CookieBoosterFill.fillAmount = (float)clamp / skin.hits;
 
         if (onCookieActiveShine != null && CookieBoosterFill.gameObject.activeInHierarchy)
         {

@@ -82,7 +82,7 @@ public class Weapon2D : MonoBehaviour
         {
             // fireRate 10 gives a 0.1 s gap; fireRate 0 gives an infinite gap, so firing stops.
             _nextFireTime = Time.time + 1f / fireRate;
-            GameObject bullet = (GameObject)Instantiate(nextBulletType.gameObject);
+            GameObject bullet = Instantiate(nextBulletType.gameObject);
             Projectile2D bulletScript = bullet.GetComponent<Projectile2D>();
             Rigidbody2D rb = bulletScript.GetComponent<Rigidbody2D>();
             Transform tr = bulletScript.GetComponent<Transform>();
