@@ -232,8 +232,8 @@ public class GameplayReceiver : MonoBehaviour
         // Life always starts empty. It fills towards nodeInfo.enemyLife as the boss is fed.
         life = 0; hud.Life = 0;
 
-        Controller2D character2D = this.character2D.GetComponent<Controller2D>();
-        Weapon2D weapon = character2D.weapon;
+        Controller2D characterController = character2D.GetComponent<Controller2D>();
+        Weapon2D weapon = characterController.weapon;
         Projectile2D currentBulletType = weapon.bulletType;
         SpriteRenderer sr = currentBulletType.GetComponent<SpriteRenderer>();
         // The ammo icon shows the weapon's bullet type at setup time. A cookie booster swap later

@@ -74,15 +74,13 @@ public class PathGraph : MonoBehaviour, ISerializationCallbackReceiver {
 
     /// <summary> Given a world position, return the Node instance nearest to it </summary>
     public Node NearestTo(Vector3 position) {
-        float minSqrDist = float.PositiveInfinity;
+        float minDist = float.PositiveInfinity;
         Node nearest = null;
         foreach (var node in nodes) {
-            // Compares plain distance, not squared distance, despite the variable name; the
-            // ordering is the same either way.
             float d = (node.gameObject.transform.position - position).magnitude;
-            if (d < minSqrDist) {
+            if (d < minDist) {
                 nearest = node;
-                minSqrDist = d;
+                minDist = d;
             }
         }
         return nearest;

@@ -93,9 +93,9 @@ public class ShowAds : MonoBehaviour
     }
 
     /// <summary>
-    /// The int argument is ignored.
+    /// The reward is ignored.
     /// </summary>
-    void OnVideoCompleted(CBLocation location, int unknown)
+    void OnVideoCompleted(CBLocation location, int reward)
     {
         IsVideoCompleted = true;
         LevelSelectionLoader.instance.Continue_Rewarded();
